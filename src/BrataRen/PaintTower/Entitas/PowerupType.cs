@@ -1,0 +1,9 @@
+namespace BrataRen.PaintTower.Entitas
+{
+    public enum PowerupType
+    {
+        HAMMER,
+        FREEZE,
+        MULTIPLAYER_5
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Entitas;
+
+namespace BrataRen.PaintTower.Entitas
+{
+    [Game]
+    public class ViewComponent : IComponent
+    {
+        public GameObject gameObject;
+    }
+}

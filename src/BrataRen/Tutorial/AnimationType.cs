@@ -1,0 +1,8 @@
+namespace BrataRen.Tutorial
+{
+	public enum AnimationType
+	{
+		MOVE,
+		SCALE
+	}
+} // end namespace BrataRen.Tutorial

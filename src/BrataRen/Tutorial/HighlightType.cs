@@ -1,0 +1,8 @@
+namespace BrataRen.Tutorial
+{
+	public enum HighlightType
+	{
+		CIRCLE,
+		SQUARE
+	}
+} // end namespace BrataRen.Tutorial

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace BrataRen.Tutorial {
+	public class HighlightTypeScript : MonoBehaviour
+	{
+		[SerializeField]
+		private HighlightType type;
+
+		public HighlightType GetHiglightType () {
+			return type;
+		}
+	}
+}
