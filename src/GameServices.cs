@@ -10,6 +10,7 @@ using BrataRen.Framework.Services.AudioService;
 using BrataRen.Framework.Services.CrossPromo;
 using BrataRen.Framework.Services.DataPolicy;
 using BrataRen.Framework.Services.Database;
+using BrataRen.Framework.Services.Notifications;
 using BrataRen.Framework.Services.Store;
 using BrataRen.Framework.Services.User;
 using BrataRen.PaintTower;

@@ -195,7 +195,7 @@ namespace BrataRen.MenuSystem
             }
             else
             {
-                pool.ReplacePowerup(PowerupType.HAMMER, false);
+                pool.ReplacePowerup(PowerupType.HAMMER, false, false, null);
                 Vector3 position = new Vector3(0, Util.GetTopYBoundaryOfMainCamera() - 8, 0);
                 FloatingTextMeshManager.CreateFloatingText("Tap a block to remove it", position, 1f, null, 1.4f,
                     new Vector2(900, 100));
@@ -219,7 +219,7 @@ namespace BrataRen.MenuSystem
             }
             else
             {
-                pool.ReplacePowerup(PowerupType.FREEZE, true);
+                pool.ReplacePowerup(PowerupType.FREEZE, true, false, null);
             }
             OnPowerupUpdate(null);
             SimpleBus.PublishGameEvent(GameEvent.UI_ACTION, new Dictionary<string, object>

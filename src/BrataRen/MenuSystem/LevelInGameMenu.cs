@@ -199,10 +199,8 @@ namespace BrataRen.MenuSystem
         private void OnLineReached(Dictionary<string, object> data)
         {
             var levelComponent = Pools.sharedInstance.game.level;
-            // The star count is raised before the sound is picked, but levelComponent still holds
-            // the old component, so the sound uses the count from before this line.
             Pools.sharedInstance.game.ReplaceLevel(levelComponent.levelId, levelComponent.starCount + 1);
-            GameServices.Audio.PlayEffect(AudioUtil.GetLinePassed(levelComponent.starCount));
+            GameServices.Audio.PlayEffect(AudioUtil.GetLinePassed(Pools.sharedInstance.game.level.starCount));
 
             var posY = (float) data["posY"];
             var leftX = Util.GetBottomXBoundaryOfMainCamera();

@@ -4,7 +4,6 @@ using BrataRen.PaintTower.Bus;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using BrataRen.PaintTower.Util;
 
 namespace BrataRen.MenuSystem {
 public class TransactionPopup : Menu {

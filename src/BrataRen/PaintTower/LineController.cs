@@ -35,7 +35,7 @@ namespace BrataRen.PaintTower
 						isCollidedWithPiece = true;
 
 						// Other listeners get the line height so effects play at the same level.
-						SimpleBus.PublishGameEvent(GameEvent.EVAPORATE, new Dictionary<string, object>
+						SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object>
 						{
 							{ "posY", this.transform.position.y }
 						});
@@ -70,7 +70,7 @@ namespace BrataRen.PaintTower
 
 							if (BubbleUtil.GetPowerupBubbleCount() > 0)
 							{
-								SimpleBus.PublishGameEvent(GameEvent.POWERUP_UPDATED, new Dictionary<string, object>
+								SimpleBus.PublishGameEvent(GameEvent.POWERUP, new Dictionary<string, object>
 									{
 										{ "type", "appear" },
 										{ "amount", BubbleUtil.GetPowerupBubbleCount() }
@@ -165,8 +165,7 @@ namespace BrataRen.PaintTower
 				Vector3 newPosition = new Vector3 (12.5f + screenRightBoundary, this.transform.position.y - starInterval, 0f);
 				this.transform.position = newPosition;
 
-				// The stored position is one more interval below the line's new position.
-				GameServices.TowerDataManager.SetLinePosition (this.transform.position.y - starInterval);
+				GameServices.TowerDataManager.SetLinePosition (this.transform.position.y);
 				GameServices.TowerDataManager.SetLineCollided (false);
 				GameServices.TowerDataManager.OnLineAnimationCompleted ();
 

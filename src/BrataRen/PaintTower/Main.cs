@@ -453,7 +453,7 @@ namespace BrataRen.PaintTower {
       return GameServices.DB.GetBool("isapprated", false);
     }
 
-    private void SetAppRated() {
+    public void SetAppRated() {
       GameServices.DB.SetBool("isapprated", true, true);
     }
 

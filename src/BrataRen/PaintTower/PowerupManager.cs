@@ -45,9 +45,7 @@ namespace BrataRen.PaintTower
                 string dbData = GameServices.DB.GetString("powerup", string.Empty);
                 this.powerups =
                     JsonConvert.DeserializeObject<Dictionary<PowerupType, PowerupData>>(dbData);
-                // The presence check uses "rewardtower", while the data is read from and saved to
-                // "rewardpowerup".
-                if (GameServices.DB.HasKey("rewardtower"))
+                if (GameServices.DB.HasKey("rewardpowerup"))
                 {
                     string rewardData = GameServices.DB.GetString("rewardpowerup", string.Empty);
                     this.rewardTowerPowerups =

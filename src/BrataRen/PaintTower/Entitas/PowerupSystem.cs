@@ -76,15 +76,13 @@ namespace BrataRen.PaintTower.Entitas {
                                         tilesToCheck.Remove(outerIndex);
                                     }
                                 }
-                                // Second pass walks the queue, which may grow while iterating. It
-                                // indexes indexColors by queue position, not by the queued tile
-                                // index.
+                                // Second pass walks the queue, which may grow while iterating.
                                 for (int index = 0; index < tilesToCheck.Count; index++) {
                                     IntVector2 outerIntVector2 = childPositions[tilesToCheck[index]];
                                     for (int innerIndex = 0; innerIndex < childPositions.Length; innerIndex++) {
                                         IntVector2 innerIntVector2 = childPositions[innerIndex];
-                                        if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] != indexColors[index]) {
-                                            indexColors[index] = indexColors[innerIndex];
+                                        if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] != indexColors[tilesToCheck[index]]) {
+                                            indexColors[innerIndex] = indexColors[tilesToCheck[index]];
                                             if (!tilesToCheck.Contains(innerIndex)) {
                                                 tilesToCheck.Add(innerIndex);
                                             }

@@ -38,9 +38,9 @@ namespace BrataRen.PaintTower.Entitas {
 			var assetData = entity.asset;
 			var loadingType = assetData.loadingType;
 
-			// ASYNC_GAME assets are created right away in the event. Execute then skips them
+			// IMMEDIATE assets are created right away in the event. Execute then skips them
 			// because they already have a view.
-			if(loadingType == AssetLoadingType.ASYNC_GAME) {
+			if(loadingType == AssetLoadingType.IMMEDIATE) {
 				LoadViewImmediately(entity, entity.asset);
 			}
 
@@ -54,7 +54,7 @@ namespace BrataRen.PaintTower.Entitas {
 				var loadingType = assetData.loadingType;
 
 				// Only ASYNC_ENGINE loads in the background. Every other loading type, including
-				// ASYNC_GAME if it still has no view, is created in the same frame.
+				// IMMEDIATE if it still has no view, is created in the same frame.
 				if(loadingType == AssetLoadingType.ASYNC_ENGINE) {
 					// Captured so the callback links the entity that requested the load. The view
 					// is added only once loading completes.

@@ -24,9 +24,9 @@ namespace BrataRen.Framework.Services.CrossPromo
         {
             /// <summary>
             /// Root of the config URL. Bundle id, environment folder, platform folder and file name
-            /// are appended after it.
+            /// are appended after it. Set by CROSS_PROMO_SERVER_URL; without it requests fail.
             /// </summary>
-            internal const string SERVER_URL = "https://cdn.crosspromo.example/cross-promo";
+            internal static readonly string SERVER_URL = System.Environment.GetEnvironmentVariable("CROSS_PROMO_SERVER_URL");
             internal const string ADHOC_FOLDER_NAME = "adhoc";
             internal const string PROD_FOLDER_NAME = "prod";
             internal const string IOS_FOLDER_NAME = "ios";

@@ -1,0 +1,93 @@
+// The start: plays Unity's part (builds the scene, runs frames at 60 per second of game time, turns typed
+// lines into input) and prints the screen after each line.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+    const string Help = "lines: click <path> | touch x,y x,y ... | key escape | wait <seconds> | pause | resume | quit";
+
+    public static int Main()
+    {
+        Scene.Load();
+        HeadlessHost.RunSeconds(1);
+        Console.WriteLine(Screen());
+        string line;
+        while (!HeadlessHost.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            if (line == "quit") { HeadlessHost.Quit(); return 0; }
+            try { Run(line); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException) { Console.WriteLine(e.Message + "\n" + Help); continue; }
+            Console.WriteLine(Screen());
+        }
+        HeadlessHost.Quit();
+        return 0;
+    }
+
+    // One typed line: an input device of the host, then half a second of frames so transitions end.
+    public static void Run(string line)
+    {
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "click":
+                var target = GameObject.Find(words.Length > 1 ? words[1] : "");
+                if (target == null) throw new ArgumentException("no active object at " + (words.Length > 1 ? words[1] : "?"));
+                HeadlessHost.Click(target);
+                break;
+            case "touch":
+                HeadlessHost.Touch(words.Skip(1).Select(Point).ToArray());
+                break;
+            case "key" when words.Length > 1 && words[1] == "escape":
+                HeadlessHost.PressKey(KeyCode.Escape);
+                break;
+            case "wait":
+                HeadlessHost.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture));
+                return;
+            case "pause":
+                HeadlessHost.Pause(true);
+                return;
+            case "resume":
+                HeadlessHost.Pause(false);
+                break;
+            default:
+                throw new ArgumentException("unknown line: " + line);
+        }
+        HeadlessHost.RunSeconds(0.5f);
+    }
+
+    static Vector2 Point(string text)
+    {
+        var xy = text.Split(',');
+        if (xy.Length != 2) throw new FormatException("a point is x,y: " + text);
+        return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+    }
+
+    // The screens shown (active children of the canvas) with their active texts and buttons.
+    public static string Screen()
+    {
+        var text = new StringBuilder();
+        for (int i = 0; i < Scene.Canvas.transform.childCount; i++)
+        {
+            var screen = Scene.Canvas.transform.GetChild(i);
+            if (!screen.gameObject.activeInHierarchy) continue;
+            var texts = screen.GetComponentsInChildren<TMPro.TMP_Text>()
+                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => Path(t.transform, screen) + ": " + t.text.Replace("\n", " "));
+            var buttons = screen.GetComponentsInChildren<UnityEngine.UI.Button>()
+                .Where(b => b.interactable).Select(b => Path(b.transform, screen));
+            text.Append("[" + screen.name + "]");
+            if (texts.Any()) text.Append(" " + string.Join(" | ", texts));
+            if (buttons.Any()) text.Append(" buttons: " + string.Join(" ", buttons));
+            text.AppendLine();
+        }
+        return text.ToString().TrimEnd();
+    }
+
+    static string Path(Transform t, Transform top) => t == top ? "" : t.parent == top ? t.name : Path(t.parent, top) + "/" + t.name;
+}

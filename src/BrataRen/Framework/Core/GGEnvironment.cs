@@ -1,0 +1,11 @@
+namespace BrataRen.Framework.Core
+{
+  public enum GGEnvironment
+  {
+    UNKNWON,
+    DEVELOPMENT,
+    TEST,
+    STAGING,
+    PRODUCTION
+  }
+}

@@ -1,0 +1,10 @@
+namespace BrataRen.Framework.Core
+{
+  public class GGRESTBaseResponse
+  {
+  }
+
+  public class GGRESTErrorResponse
+  {
+  }
+}

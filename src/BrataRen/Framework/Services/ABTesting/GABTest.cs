@@ -1,0 +1,6 @@
+namespace BrataRen.Framework.Services.ABTesting
+{
+  public struct GABTest
+  {
+  }
+}

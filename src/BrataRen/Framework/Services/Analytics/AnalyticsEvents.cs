@@ -1,0 +1,10 @@
+namespace BrataRen.Framework.Services.Analytics
+{
+  public class AnalyticsImplementationEvent
+  {
+  }
+
+  public class Event
+  {
+  }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace BrataRen.Framework.Services.GameService
+{
+  public class RankContainer : EventArgs
+  {
+  }
+}

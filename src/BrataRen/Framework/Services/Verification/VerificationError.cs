@@ -1,0 +1,8 @@
+namespace BrataRen.Framework.Services.Verification
+{
+    public class VerificationError
+    {
+        public VerificationErrorType type;
+        public string message;
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for Unity's rendering types (headless): renderers, sprites, textures, materials; they store what is set and draw nothing.
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public Material material { get; set; }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Vector2 size { get; set; }
+    }
+
+    public class Sprite : Object
+    {
+        public Rect rect { get; set; }
+        public Texture2D texture { get; set; }
+    }
+
+    public class Material : Object
+    {
+        public Color color { get; set; } = Color.white;
+    }
+
+    public class Shader : Object { }
+
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        internal byte[] data;
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
+
+        // Keeps the bytes; a PNG's size is read from its header.
+        public bool LoadImage(byte[] data)
+        {
+            this.data = data;
+            if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            }
+            return data != null && data.Length > 0;
+        }
+        public void Apply() { }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public RenderTexture() { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    }
+
+    public static class GL
+    {
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
+    }
+}

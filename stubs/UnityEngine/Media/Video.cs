@@ -1,0 +1,16 @@
+// Stand-in for Unity's VideoPlayer (headless): stores the url and play state, shows nothing.
+namespace UnityEngine.Video
+{
+    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
+
+    public sealed class VideoPlayer : Behaviour
+    {
+        public string url { get; set; }
+        public VideoAudioOutputMode audioOutputMode { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
+        public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
+    }
+}

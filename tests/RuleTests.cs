@@ -1,0 +1,47 @@
+using BrataRen.PaintTower.Entitas;
+using UnityEngine;
+using Xunit;
+
+// The rules of the game's own utility classes.
+public class RuleTests
+{
+    [Theory]
+    [InlineData(1, 1)] [InlineData(3, 1)] [InlineData(4, 2)] [InlineData(9, 2)] [InlineData(10, 3)]
+    [InlineData(18, 3)] [InlineData(19, 4)] [InlineData(39, 4)] [InlineData(40, 5)] [InlineData(54, 5)] [InlineData(55, 6)] [InlineData(99, 6)]
+    public void LevelStarConstantFollowsTheLevelBands(int levelId, int constant)
+    {
+        Assert.Equal(constant, LevelUtil.GetLevelStarConstant(levelId));
+        Assert.Equal(3 * constant, LevelUtil.GetLevelStarCount(levelId));
+    }
+
+    [Fact]
+    public void StoredLevelDataIsUnlockedWithItsStars()
+    {
+        var data = LevelUtil.LevelComponentToLevelData(new LevelComponent { levelId = 7, starCount = 2 });
+        Assert.Equal((7, true, 2), (data.levelId, data.isUnlocked, data.starCount));
+    }
+
+    [Fact]
+    public void PieceColoursWrapAndFrozenIsIceBlue()
+    {
+        int last = PieceColorUtil.GetColorCount() - 1;
+        Assert.Equal(PieceColorUtil.GetPieceColor(0), PieceColorUtil.GetPieceColor(last, 1f));
+        Assert.Equal((Color)new Color32(88, 146, 211, 255), PieceColorUtil.GetPieceColor(PieceColorUtil.FROZEN_COLOR_ID));
+    }
+
+    [Fact]
+    public void BoardCellsMapToWorldAndBack()
+    {
+        using var game = new Game(boot: false);
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0, 3, -10);
+        for (int x = 0; x < BoardUtil.INPUT_GRID_WIDTH; x++)
+            for (int y = 0; y < BoardUtil.INPUT_GRID_HEIGHT; y++)
+            {
+                var cell = new IntVector2(x, y);
+                Assert.Equal(cell, BoardUtil.GetGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfGridIndex(cell)));
+                Assert.Equal(cell, BoardUtil.GetShadowGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfShadowGridIndex(cell)));
+            }
+        Assert.Equal(new Vector3(-4, -9, 0), BoardUtil.GetWorldPositionOfGridIndex(new IntVector2(0, 0)));
+    }
+}
