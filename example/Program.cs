@@ -81,6 +81,7 @@ public static class Program
                 .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => Path(t.transform, screen) + ": " + t.text.Replace("\n", " "));
             var buttons = screen.GetComponentsInChildren<UnityEngine.UI.Button>()
                 .Where(b => b.interactable).Select(b => Path(b.transform, screen));
+            if (!texts.Any() && !buttons.Any()) continue;
             text.Append("[" + screen.name + "]");
             if (texts.Any()) text.Append(" " + string.Join(" | ", texts));
             if (buttons.Any()) text.Append(" buttons: " + string.Join(" ", buttons));

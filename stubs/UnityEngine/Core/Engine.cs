@@ -46,7 +46,7 @@ namespace UnityEngine
             Console.WriteLine(level + ": " + (message?.ToString() ?? "Null").Replace("\r", "").Replace('\n', ' '));
     }
 
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -60,7 +60,7 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit()
         {

@@ -55,14 +55,15 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => Input.down.Add(key);
 
-        // Scene load: the roots become active together; Awake and OnEnable run component by component, first
-        // the types in executionOrder (the project's script execution order), then the rest in hierarchy order.
+        // Scene load: the roots become active together; the engine's own components come up first, then Awake and
+        // OnEnable run script by script: the types in executionOrder (the project's script execution order), then
+        // the rest in hierarchy order.
         public static void LoadScene(Type[] executionOrder, params GameObject[] roots)
         {
             var all = new List<Component>();
             void Collect(GameObject go) { all.AddRange(go.components); foreach (var ch in go.transform.children) Collect(ch.gameObject); }
             foreach (var root in roots) { root.active = true; Collect(root); }
-            int Rank(Component c) { int i = Array.FindIndex(executionOrder, t => t.IsInstanceOfType(c)); return i < 0 ? int.MaxValue : i; }
+            int Rank(Component c) { int i = Array.FindIndex(executionOrder, t => t.IsInstanceOfType(c)); return !(c is MonoBehaviour) ? -1 : i < 0 ? int.MaxValue : i; }
             foreach (var c in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(all, Rank))) c.Refresh();
         }
 
@@ -101,6 +102,8 @@ namespace UnityEngine
             Time.Reset();
             Resources.cache.Clear();
             PlayerPrefs.Unload();
+            LeanTween.Clear();
+            Lean.LeanTouch.Clear();
         }
 
         internal static void Report(Exception e)
@@ -326,22 +329,29 @@ namespace UnityEngine
         // Null public or [SerializeField] Object fields under root get a blank: a child object for GameObject/Component types.
         public static void FillPlaceholders(GameObject root)
         {
-            foreach (var c in root.GetComponentsInChildren<Component>(true))
-                for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-                    foreach (var f in t.GetFields(Fields))
+            foreach (var c in root.GetComponentsInChildren<Component>(true)) FillFields(c, c.transform);
+        }
+
+        // A ScriptableObject asset gets blanks for its art and sound (parent null: no objects are made).
+        internal static void FillFields(Object o, Transform parent)
+        {
+            for (var t = o.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(ScriptableObject); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                {
+                    var ft = f.FieldType;
+                    if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Object) || ft == typeof(Component)
+                        || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || f.IsDefined(typeof(NonSerializedAttribute))
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || (Object)f.GetValue(o) != null) continue;
+                    if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
-                        var ft = f.FieldType;
-                        if (!typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft == typeof(Object) || ft == typeof(Component)
-                            || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || f.IsDefined(typeof(NonSerializedAttribute))
-                            || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || (Object)f.GetValue(c) != null) continue;
-                        if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
-                        {
-                            var go = new GameObject(f.Name);
-                            go.transform.SetParent(c.transform, false);
-                            f.SetValue(c, ft == typeof(GameObject) ? go : go.AddComponent(ft));
-                        }
-                        else f.SetValue(c, CreateBlank(ft, f.Name));
+                        if (parent == null) continue;
+                        var go = new GameObject(f.Name);
+                        go.transform.SetParent(parent, false);
+                        go.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
+                        f.SetValue(o, ft == typeof(GameObject) ? go : go.AddComponent(ft));
                     }
+                    else f.SetValue(o, CreateBlank(ft, f.Name));
+                }
         }
 
         internal static Object CreateBlank(Type t, string name)

@@ -100,7 +100,7 @@ namespace BrataRen.Framework.Services.Store
         /// </summary>
         public void OfferStarterPack()
         {
-            GameServices.DB.SetLong(Constants.DBKeys.SP_TIMESTAMP, Util.GetTime());
+            GameServices.DB.SetLong(Constants.DBKeys.SP_TIMESTAMP, Util.GetTime(), true);
             SetCanOfferStarterPack(false);
             SetStarterPackOffered(true);
         }
