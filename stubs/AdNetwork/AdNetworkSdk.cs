@@ -9,7 +9,7 @@ public class AdNetworkSdk
 
     /// <summary>Set by a test: every load fails with no fill.</summary>
     public static bool NoFill;
-    /// <summary>Set by a test: rewarded videos are closed before the end.</summary>
+    /// <summary>Set by a test: rewarded videos are closed before the end (no reward).</summary>
     public static bool SkipVideos;
     public static bool PersonalizedAds { get; private set; }
 
@@ -56,7 +56,7 @@ public class AdNetworkSdk
         if (closed == null && visibleBanners.Add(adUnitId)) MoPubManager.BannerVisibilityChanged(adUnitId, true);
         if (closed != null) {
             loaded.Remove(adUnitId);
-            bool watched = !SkipVideos;
+            bool watched = !SkipVideos || !format.StartsWith("rewarded");
             Util.FrameDelayedCall(SHOW_FRAMES, () => {
                 Console.WriteLine("[ads] " + format + " dismissed" + (watched ? "" : " before the end"));
                 closed(watched);
