@@ -39,11 +39,37 @@ public sealed class Game : IDisposable
         return new Game(true, DataPath);
     }
 
+    static DateTime lastDraw = DateTime.MinValue;
+
     public string Screen => Program.Screen();
     public void Do(string line) => Program.Run(line);
     public void Wait(float seconds) => HeadlessHost.RunSeconds(seconds);
     public void Click(string path) => Do("click Canvas/" + path);
     public T Menu<T>() where T : Component => Scene.Canvas.GetComponentInChildren<T>(true);
+
+    public void AcceptConsent() => Click("ConsentDialog/consentView/acceptButton");
+
+    // Consent answered and the tutorial already done, as for a returning player.
+    public void ReturningPlayer()
+    {
+        AcceptConsent();
+        GameServices.TutorialManager.SetTutorialDone();
+    }
+
+    // A finger drawn through board cells (x 0-4, y 0-2) and lifted. The game ignores a new piece for up to
+    // 0.75 s of wall-clock time after a drop, so a draw starts at least that long after the previous one.
+    public void Draw(params (int x, int y)[] cells)
+    {
+        var wait = lastDraw.AddMilliseconds(800) - DateTime.Now;
+        if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
+        HeadlessHost.Touch(cells.Select(c => (Vector2)BrataRen.PaintTower.Entitas.BoardUtil.GetWorldPositionOfGridIndex(new IntVector2(c.x, c.y))).ToArray());
+        lastDraw = DateTime.Now;
+        Wait(0.5f);
+    }
+
+    // The first cells of a snake through the board, as many as the piece count asks.
+    public static (int x, int y)[] Snake(int count) =>
+        Enumerable.Range(0, 15).Select(i => (i / 5 % 2 == 0 ? i % 5 : 4 - i % 5, i / 5)).Take(count).ToArray();
 
     public void Dispose()
     {
