@@ -26,7 +26,7 @@ namespace BrataRen.Framework.Services.CrossPromo
             /// Root of the config URL. Bundle id, environment folder, platform folder and file name
             /// are appended after it. Set by CROSS_PROMO_SERVER_URL; without it requests fail.
             /// </summary>
-            internal static readonly string SERVER_URL = System.Environment.GetEnvironmentVariable("CROSS_PROMO_SERVER_URL");
+            internal static string SERVER_URL { get { return System.Environment.GetEnvironmentVariable("CROSS_PROMO_SERVER_URL"); } }
             internal const string ADHOC_FOLDER_NAME = "adhoc";
             internal const string PROD_FOLDER_NAME = "prod";
             internal const string IOS_FOLDER_NAME = "ios";

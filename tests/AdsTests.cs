@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// Ads, cross-promo, analytics and retention notifications.
+public class AdsTests
+{
+    // What the game and its stand-ins print, from here on.
+    sealed class Output : IDisposable
+    {
+        readonly StringWriter log = new StringWriter();
+        readonly TextWriter old = Console.Out;
+        public Output() => Console.SetOut(TextWriter.Synchronized(log));
+        public string Take() { var text = log.ToString(); log.GetStringBuilder().Clear(); return text; }
+        public void Dispose() => Console.SetOut(old);
+    }
+
+    static void PlayAndLeave(Game game)
+    {
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        game.Do("key escape");
+        game.Wait(2.5f);
+    }
+
+    static bool Shown(string path) => GameObject.Find("Canvas/" + path) != null;
+
+    // Lets game time pass until something that takes wall-clock time (HTTP) is done.
+    static void Until(Game game, Func<bool> done)
+    {
+        for (var end = DateTime.Now.AddSeconds(10); !done(); System.Threading.Thread.Sleep(10))
+        {
+            Assert.True(DateTime.Now < end);
+            game.Wait(0.05f);
+        }
+    }
+
+    static string CdnFiles([CallerFilePath] string here = "") => Path.Combine(Path.GetDirectoryName(here), "..", "stubs", "CrossPromoCDN", "files");
+
+    [Fact]
+    public void HudAsksForABannerAndTheHouseBannerFillsInUntilOneShows()
+    {
+        using var output = new Output();
+        using var game = new Game();
+        game.ReturningPlayer();
+        AdNetworkSdk.NoFill = true;
+        game.Click("MainMenu/play");
+        Assert.Contains("[ads] banner requested", output.Take());
+        Assert.True(Shown("CrossPromo/banner"));
+        game.Click("CrossPromo/banner/download");
+        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/(u35wx6|wv8emg)\?campaign=painttower_to_\w+_Android&adgroup=Banner", output.Take());
+        Assert.True(Shown("CrossPromo/banner"));
+
+        AdNetworkSdk.NoFill = false;
+        game.Wait(14);
+        Assert.DoesNotContain("[ads] banner requested", output.Take());
+        game.Wait(1.5f);
+        Assert.Contains("[ads] banner shown", output.Take());
+        Assert.False(Shown("CrossPromo/banner"));
+    }
+
+    [Fact]
+    public void VideosPreloadOnlyOnceConsentIsAnsweredAndRetryAfterNoFill()
+    {
+        using var output = new Output();
+        using var game = new Game();
+        AdNetworkSdk.NoFill = true;
+        GameServices.TutorialManager.SetTutorialDone();
+        output.Take();
+        game.Click("MainMenu/play");
+        Assert.DoesNotContain("[ads] ", output.Take());
+        Assert.False(Shown("CrossPromo/banner"));
+
+        game.Click("ConsentDialog/consentView/denyButton");
+        Assert.Contains("[ads] rewarded video requested", output.Take());
+        game.Wait(14);
+        Assert.DoesNotContain("[ads] rewarded video requested", output.Take());
+        AdNetworkSdk.NoFill = false;
+        game.Wait(1.5f);
+        var text = output.Take();
+        Assert.Contains("[ads] rewarded video requested", text);
+        Assert.Contains("[ads] rewarded video loaded", text);
+    }
+
+    [Fact]
+    public void InterstitialFromTheThirdGameThenAfterThreeMoreGames()
+    {
+        using var output = new Output();
+        using var game = new Game();
+        game.ReturningPlayer();
+        var shown = Enumerable.Range(0, 6).Where(i => { PlayAndLeave(game); return output.Take().Contains("[ads] interstitial shown"); });
+        Assert.Equal(new[] { 2, 5 }, shown.ToArray());
+        Assert.Equal(Enumerable.Range(0, 6).Select(i => i.ToString()),
+            AnalyticsBackend.Events.Where(e => e.name == "endgame").Select(e => e.data["gameindex"]));
+    }
+
+    [Fact]
+    public void MultiplierVideoOncePerGameFromTheThirdGame()
+    {
+        using var game = new Game();
+        game.ReturningPlayer();
+        PlayAndLeave(game);
+        PlayAndLeave(game);
+        game.Click("MainMenu/play");
+        game.Click("InGameMenu/rewardedVideo");
+        game.Wait(2.5f);
+        Assert.False(Shown("InGameMenu/rewardedVideo"));
+        Assert.Equal(new[] { "appear", "click", "success" }, AnalyticsBackend.Events
+            .Where(e => e.name == "rewarded_video").Select(e => e.data["state"]).Distinct());
+
+        game.Do("key escape");
+        game.Wait(2.5f);
+        AdNetworkSdk.SkipVideos = true;
+        game.Click("MainMenu/play");
+        game.Click("InGameMenu/rewardedVideo");
+        game.Wait(2.5f);
+        Assert.Contains("scoreMultiplier: x2", game.Screen);
+        Assert.Equal("dismiss", AnalyticsBackend.Events.Last(e => e.name == "rewarded_video" && e.data["state"] != "appear").data["state"]);
+        Assert.True(Shown("InGameMenu/rewardedVideo"));
+    }
+
+    [Fact]
+    public void CrossPromoConfigComesFromTheCdnAndOnPlayCreativesAreSynced()
+    {
+        var data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        var stale = Path.Combine(data, "CP_u35wx6_a57bb6_painttower_to_1010_interstitial.png");
+        File.WriteAllBytes(stale, new byte[] { 1 });
+        using var cdn = new CrossPromoCdn(CdnFiles());
+        Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", cdn.Url);
+        try
+        {
+            using var output = new Output();
+            using var game = new Game(true, data);
+            game.ReturningPlayer();
+            Until(game, () => output.Take().Contains("Get CrossPromo Config API call returned SUCCESS"));
+            AdNetworkSdk.NoFill = true;
+            game.Click("MainMenu/play");
+            Assert.False(File.Exists(stale));
+            var banner = Path.Combine(data, "CP_k2p9q1_c7f002_towerpromo_phone_banner.png");
+            Until(game, () => File.Exists(banner) && File.Exists(Path.Combine(data, "CP_k2p9q1_c7f001_towerpromo_interstitial.png")));
+            game.Wait(15);
+            game.Click("CrossPromo/banner/download");
+            Assert.Contains("Application.OpenURL: https://app.adjust.com/k2p9q1?campaign=tower_to_blockmerge_Android&adgroup=Banner&creative=c7f002", output.Take());
+        }
+        finally { Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", null); }
+    }
+
+    [Fact]
+    public void CrossPromoInterstitialAndMenuItemShowOpenTheStoreAndHide()
+    {
+        using var output = new Output();
+        using var game = new Game();
+        game.ReturningPlayer();
+        var crossPromo = GameServices.CrossPromo;
+        Assert.True(crossPromo.ShowInterstitialCrossPromo());
+        Assert.Contains("[CrossPromo] buttons: interstitial/close interstitial/download", game.Screen);
+        Assert.False(crossPromo.ShowInterstitialCrossPromo());
+        game.Click("CrossPromo/interstitial/download");
+        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/\w+\?campaign=\w+&adgroup=Interstitial&creative=\w+", output.Take());
+        Assert.False(Shown("CrossPromo/interstitial"));
+
+        Assert.True(crossPromo.ShowMenuItemCrossPromo());
+        Assert.Contains("[CrossPromo] buttons: menuItem/download", game.Screen);
+        game.Click("CrossPromo/menuItem/download");
+        Assert.True(Shown("CrossPromo/interstitial"));
+        game.Click("CrossPromo/interstitial/close");
+        Assert.False(Shown("CrossPromo/interstitial"));
+        crossPromo.HideMenuItemCrossPromo();
+        Assert.DoesNotContain("CrossPromo", game.Screen);
+    }
+
+    [Fact]
+    public void BusEventsReachTheAnalyticsBackendWithTheGameIndex()
+    {
+        using var game = new Game();
+        game.AcceptConsent();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        game.Click("TutorialPopup/nextButton");
+        var sent = AnalyticsBackend.Events.Select(e => e.name + " " + string.Join(" ", e.data.Where(p => p.Key != "ms_timestamp").Select(p => p.Key + "=" + p.Value)));
+        Assert.Equal(new[] {
+            "ui type=play screen=main_menu gameindex=0",
+            "start type=newg gameindex=0",
+            "tutorial_funnel step=1 gameindex=0",
+            "tutorial_funnel step=2 gameindex=0" }, sent);
+    }
+
+    [Fact]
+    public void SixNotificationsAreRescheduledAfterTheFirstGamesAndOnBackground()
+    {
+        using var game = new Game();
+        Assert.Equal(new[] { 1, 1, 1, 1, 7, 15 }, LocalNotifications.Pending.Values.OrderBy(n => n.id)
+            .Select(n => (int)Math.Round((n.fireTime - DateTime.Now).TotalDays)));
+        game.ReturningPlayer();
+        var rescheduled = new[] { "pause", "game", "pause", "game", "pause", "game", "pause" }.Select(step =>
+        {
+            LocalNotifications.Pending.Clear();
+            if (step == "game") PlayAndLeave(game);
+            else { game.Do("pause"); game.Do("resume"); }
+            return LocalNotifications.Pending.Count;
+        });
+        Assert.Equal(new[] { 0, 6, 0, 6, 6, 0, 6 }, rescheduled.ToArray());
+    }
+}
