@@ -107,12 +107,19 @@ public class AdsTests
         PlayAndLeave(game);
         game.Click("MainMenu/play");
         game.Click("InGameMenu/rewardedVideo");
-        game.Wait(2.5f);
+        game.Wait(3);
+        Assert.Contains("scoreMultiplier: x2", game.Screen);
         Assert.False(Shown("InGameMenu/rewardedVideo"));
-        Assert.Equal(new[] { "appear", "click", "success" }, AnalyticsBackend.Events
-            .Where(e => e.name == "rewarded_video").Select(e => e.data["state"]).Distinct());
+        var video = AnalyticsBackend.Events.Where(e => e.name == "rewarded_video");
+        Assert.Equal(new[] { "appear", "click", "success" }, video.Select(e => e.data["state"]).Distinct());
+        Assert.All(video, e => Assert.Equal("2", e.data["gameindex"]));
 
+        // The game's duration counts the video's time, but not the time in the background.
+        game.Do("pause");
+        game.Wait(10);
+        game.Do("resume");
         game.Do("key escape");
+        Assert.InRange(float.Parse(AnalyticsBackend.Events.Last(e => e.name == "endgame").data["duration"]), 4, 6);
         game.Wait(2.5f);
         AdNetworkSdk.SkipVideos = true;
         game.Click("MainMenu/play");
@@ -194,6 +201,7 @@ public class AdsTests
     public void SixNotificationsAreRescheduledAfterTheFirstGamesAndOnBackground()
     {
         using var game = new Game();
+        AdNetworkSdk.NoFill = true;
         Assert.Equal(new[] { 1, 1, 1, 1, 7, 15 }, LocalNotifications.Pending.Values.OrderBy(n => n.id)
             .Select(n => (int)Math.Round((n.fireTime - DateTime.Now).TotalDays)));
         game.ReturningPlayer();

@@ -1,4 +1,4 @@
-// Stand-in for the ad network's native SDK (headless): ads load a few frames after a request, shows print what is shown, banner visibility goes out through MoPubManager.
+// Stand-in for the ad network's native SDK (headless): ads load a few frames after a request, shows print what is shown, a full-screen ad sends the app to the background while shown, banner visibility goes out through MoPubManager.
 using System;
 using System.Collections.Generic;
 
@@ -57,7 +57,9 @@ public class AdNetworkSdk
         if (closed != null) {
             loaded.Remove(adUnitId);
             bool watched = !SkipVideos || !format.StartsWith("rewarded");
+            UnityEngine.HeadlessHost.Pause(true);
             Util.FrameDelayedCall(SHOW_FRAMES, () => {
+                UnityEngine.HeadlessHost.Pause(false);
                 Console.WriteLine("[ads] " + format + " dismissed" + (watched ? "" : " before the end"));
                 closed(watched);
             });
