@@ -66,7 +66,6 @@ namespace BrataRen.PaintTower
         public void ResetScoreData()
         {
             this.scoreDB = 0;
-            this.highScoreDB = 0;
             // Random.Range with ints excludes the maximum, so this gives 1 to 10, while the other
             // resets give 1 to 8.
             this.pieceCountDB = UnityEngine.Random.Range(1, 11);

@@ -43,6 +43,8 @@ namespace BrataRen.Tutorial
 				// current step must be set here, or stepId throws.
 				if (!pool.tutorial.eventName.Equals("tutorialEnd"))
 					SimpleBus.PublishGameEvent(GameEvent.TUTORIAL, new Dictionary<string, object>(){{"step", GameServices.TutorialManager.GetCurrentTutorialStepData().stepId}});
+				else
+					SimpleBus.PublishGameEvent(GameEvent.TUTORIAL_DONE, null);
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (headless): AudioSource and AudioClip store what is set and play nothing.
+// Stand-in for Unity's audio (headless): AudioSource and AudioClip store what is set; a one-shot prints the clip's name.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -18,6 +18,6 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
     }
 }
