@@ -16,11 +16,6 @@ namespace BrataRen.Framework.Context
       return instance ?? (instance = new Context());
     }
 
-    internal static void Clear()
-    {
-      instance = null;
-    }
-
     public bool ContainsData(string i_context, string i_key)
     {
       return contexts.ContainsKey(i_context) && contexts[i_context].ContainsKey(i_key);

@@ -49,18 +49,6 @@ namespace BrataRen.Framework.Services
     }
 
     /// <summary>
-    /// Calls Destroy on every service and forgets them all.
-    /// </summary>
-    public void DestroyServices()
-    {
-      foreach (IService service in services.Values)
-      {
-        service.Destroy();
-      }
-      services.Clear();
-    }
-
-    /// <summary>
     /// The service registered under T, else the first one registered under a type assignable to T;
     /// null if none.
     /// </summary>

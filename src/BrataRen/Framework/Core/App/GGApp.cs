@@ -6,7 +6,6 @@ using BrataRen.Framework.Services.ABTest;
 using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.Services.Database;
 using BrataRen.Framework.Services.DataPolicy;
-using BrataRen.Framework.Services.DataPolicy.UI;
 using BrataRen.Framework.Services.User;
 
 namespace BrataRen.Framework.Core.App
@@ -53,18 +52,6 @@ namespace BrataRen.Framework.Core.App
       }
       EventDispatcher.DispatchEvent("ggapp-init-complete", null);
       gdprClientService.RunBootChecks();
-    }
-
-    /// <summary>
-    /// Ends the app's run (e.g. before booting again in the same process): Destroy on every
-    /// service, then services, events, context and the consent dialog's view are forgotten.
-    /// </summary>
-    public static void Destroy()
-    {
-      GDPRDialogController.Hide();
-      ServiceLocator.Instance.DestroyServices();
-      EventDispatcher.Clear();
-      Context.Context.Clear();
     }
   }
 }

@@ -34,12 +34,6 @@ namespace BrataRen.Framework.Core.EventSystem
       listeners[i_eventType].Add(new Listener { action = i_action, fireOnce = i_fireOnce });
     }
 
-    internal static void Clear()
-    {
-      listeners.Clear();
-      lastPayloads.Clear();
-    }
-
     public static void DispatchEvent(string i_eventType, Dictionary<string, object> i_payload)
     {
       Dictionary<string, object> payload = i_payload ?? new Dictionary<string, object>();
