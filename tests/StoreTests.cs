@@ -140,21 +140,22 @@ public class StoreTests
     public void NoAdIsAskedBeforeConsentAndTheAnswerSetsPersonalisation()
     {
         using var game = new Game();
-        Assert.False(GameServices.AdService.IsRewardedVideoLoading("REWARDED_VID"));
-        game.Click("ConsentDialog/consentView/denyButton");
+        Assert.False(GameServices.AdService.IsRewardedVideoLoading("REWARDED_VID") || GameServices.AdService.IsRewardedVideoLoaded("REWARDED_VID"));
+        game.AcceptConsent();
         Assert.DoesNotContain("ConsentDialog", game.Screen);
-        Assert.False(AdNetworkSdk.PersonalizedAds);
+        Assert.True(AdNetworkSdk.PersonalizedAds);
+        // At the next start the stored answer reaches the ad network again, and ads are asked for.
         using var next = game.Restart();
         Assert.DoesNotContain("ConsentDialog", next.Screen);
         Assert.True(GameServices.AdService.IsRewardedVideoLoaded("REWARDED_VID"));
-        Assert.False(AdNetworkSdk.PersonalizedAds);
+        Assert.True(AdNetworkSdk.PersonalizedAds);
         next.Click("MainMenu/settings");
         next.Click("SettingsMenu/privacySettings");
-        Assert.Contains("consentStatusText: Personalised ads: OFF", next.Screen);
-        next.Click("ConsentDialog/privacyView/consentOnButton");
         Assert.Contains("consentStatusText: Personalised ads: ON", next.Screen);
-        Assert.True(AdNetworkSdk.PersonalizedAds);
-        Assert.Equal(ConsentStatus.ACCEPT, GameServices.GetGDPRClientService().GetConsentStatus());
+        next.Click("ConsentDialog/privacyView/consentOffButton");
+        Assert.Contains("consentStatusText: Personalised ads: OFF", next.Screen);
+        Assert.False(AdNetworkSdk.PersonalizedAds);
+        Assert.Equal(ConsentStatus.DENY, GameServices.GetGDPRClientService().GetConsentStatus());
     }
 
     [Fact]
