@@ -35,9 +35,13 @@ public class StoreTests
     [Fact]
     public void ProductsLoadAtStartAndAPaidPurchaseIsRestoredAtTheNextStart()
     {
-        var game = new Game();
-        game.ReturningPlayer();
+        var game = new Game(boot: false);
+        Scene.Load();
+        game.Wait(0.25f);
+        Assert.DoesNotContain("removeAds", game.Screen);
+        game.Wait(0.5f);
         Assert.Contains("removeAds", game.Screen);
+        game.ReturningPlayer();
         game.Click("MainMenu/removeAds");
         Assert.Contains("[StorePopup] removeAds/removeAdsPrice: $2.99 buttons: removeAds/buyRemoveAds close", game.Screen);
         BillingStandIn.PayNextPurchase = true;
