@@ -18,10 +18,11 @@ public sealed class Game : IDisposable
 
     public string DataPath { get; }
 
-    public Game(bool boot = true, string dataPath = null)
+    public Game(bool boot = true, string dataPath = null, Action beforeBoot = null)
     {
         HeadlessHost.Reset();
         RestoreStatics();
+        beforeBoot?.Invoke();
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
@@ -32,11 +33,13 @@ public sealed class Game : IDisposable
         }
     }
 
-    // A second start on the same data, as after the app was closed.
-    public Game Restart()
+    // A second start on the same data, as after the app was closed; the store still knows what was paid.
+    public Game Restart(Action afterQuit = null)
     {
         HeadlessHost.Quit();
-        return new Game(true, DataPath);
+        afterQuit?.Invoke();
+        var paid = BillingStandIn.Paid.ToList();
+        return new Game(true, DataPath, () => BillingStandIn.Paid.AddRange(paid));
     }
 
     static DateTime lastDraw = DateTime.MinValue;

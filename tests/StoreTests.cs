@@ -48,9 +48,7 @@ public class StoreTests
         game.Click("StorePopup/removeAds/buyRemoveAds");
         game.Wait(2.5f);
         // The game's own record is lost (a new install); the store still knows the purchase.
-        HeadlessHost.Quit();
-        File.Delete(Path.Combine(game.DataPath, "persistency.json"));
-        using var next = new Game(true, game.DataPath);
+        using var next = game.Restart(() => File.Delete(Path.Combine(game.DataPath, "persistency.json")));
         next.AcceptConsent();
         Assert.True(GameServices.AdManager.IsRemoveAds());
         Assert.True(GameServices.StoreManager.GetStoreItemWithID("painttower_removeads").isPurchased);

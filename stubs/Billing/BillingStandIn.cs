@@ -1,8 +1,6 @@
-// Stand-in for the platform billing service (headless): lists the game's products with prices, answers every purchase unpaid unless a test's own call sets PayNextPurchase, and keeps paid purchases in its own file.
+// Stand-in for the platform billing service (headless): lists the game's products with prices, answers every purchase unpaid unless a test's own call sets PayNextPurchase, and keeps the account's paid purchases in memory.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Newtonsoft.Json;
 using UnityEngine;
 
 public static class BillingStandIn
@@ -27,12 +25,8 @@ public static class BillingStandIn
         { Constants.Store.STARTER_PACK_ID, "$4.99" },
     };
 
-    private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "billing-standin.json"); } }
-
-    private static List<Purchase> Paid()
-    {
-        return File.Exists(FilePath) ? JsonConvert.DeserializeObject<List<Purchase>>(File.ReadAllText(FilePath)) : new List<Purchase>();
-    }
+    /// <summary>The account's paid purchases, kept by the store, not by the app.</summary>
+    public static readonly List<Purchase> Paid = new List<Purchase>();
 
     public static void QueryProducts(string[] productIds, Action<Dictionary<string, string>> done)
     {
@@ -44,7 +38,7 @@ public static class BillingStandIn
 
     public static void QueryPurchases(Action<List<Purchase>> done)
     {
-        var paid = Paid();
+        var paid = new List<Purchase>(Paid);
         Console.WriteLine("[billing] purchases asked: " + paid.Count + " owned");
         Util.FrameDelayedCall(ANSWER_FRAMES, () => done(paid));
     }
@@ -53,18 +47,14 @@ public static class BillingStandIn
     {
         bool pay = PayNextPurchase, forge = ForgeNextReceipt;
         PayNextPurchase = ForgeNextReceipt = false;
-        var paid = Paid();
         Purchase purchase = null;
         Result result = Result.USER_CANCELED;
         if (!prices.ContainsKey(productId)) result = Result.ITEM_UNAVAILABLE;
-        else if (paid.Exists(p => p.productId == productId)) result = Result.ITEM_ALREADY_OWNED;
+        else if (Paid.Exists(p => p.productId == productId)) result = Result.ITEM_ALREADY_OWNED;
         else if (pay || forge) {
             result = Result.OK;
             purchase = new Purchase { productId = productId, orderId = "GPA." + Guid.NewGuid().ToString("N").Substring(0, 16) };
-            if (pay) {
-                paid.Add(purchase);
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(paid));
-            }
+            if (pay) Paid.Add(purchase);
         }
         Console.WriteLine("[billing] purchase " + productId + ": " + (result == Result.OK ? (pay ? "paid " : "forged ") + purchase.orderId
             : result == Result.USER_CANCELED ? "unpaid (user cancelled)" : result.ToString()));
@@ -76,6 +66,6 @@ public static class BillingStandIn
     /// </summary>
     public static bool IsIssued(string productId, string orderId)
     {
-        return Paid().Exists(p => p.productId == productId && p.orderId == orderId);
+        return Paid.Exists(p => p.productId == productId && p.orderId == orderId);
     }
 }
