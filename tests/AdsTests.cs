@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -92,10 +92,35 @@ public class AdsTests
         using var output = new Output();
         using var game = new Game();
         game.ReturningPlayer();
-        var shown = Enumerable.Range(0, 6).Where(i => { PlayAndLeave(game); return output.Take().Contains("[ads] interstitial shown"); });
-        Assert.Equal(new[] { 2, 5 }, shown.ToArray());
+        var shown = new List<int>();
+        for (int i = 0; i < 6; i++)
+        {
+            PlayAndLeave(game);
+            if (output.Take().Contains("[ads] interstitial shown")) shown.Add(i);
+        }
+        Assert.Equal(new[] { 2, 5 }, shown);
         Assert.Equal(Enumerable.Range(0, 6).Select(i => i.ToString()),
             AnalyticsBackend.Events.Where(e => e.name == "endgame").Select(e => e.data["gameindex"]));
+    }
+
+    [Fact]
+    public void RestartFromGame57ShowsNoInterstitialUntilTheAppIsRated()
+    {
+        using var output = new Output();
+        using var game = new Game();
+        game.ReturningPlayer();
+        GameServices.DB.SetInt("gameindex", 56);
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        game.Click("InGameMenu/pause");
+        game.Click("PausePopup/restart");
+        game.Wait(1);
+        Assert.DoesNotContain("[ads] interstitial shown", output.Take());
+        BrataRen.PaintTower.Main.Instance.SetAppRated();
+        game.Click("InGameMenu/pause");
+        game.Click("PausePopup/restart");
+        game.Wait(1);
+        Assert.Contains("[ads] interstitial shown", output.Take());
     }
 
     [Fact]
