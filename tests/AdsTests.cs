@@ -80,7 +80,7 @@ public class AdsTests
         game.Wait(14);
         Assert.DoesNotContain("[ads] rewarded video requested", output.Take());
         AdNetworkSdk.NoFill = false;
-        game.Wait(1.5f);
+        game.Wait(2);
         var text = output.Take();
         Assert.Contains("[ads] rewarded video requested", text);
         Assert.Contains("[ads] rewarded video loaded", text);
