@@ -145,11 +145,11 @@ namespace BrataRen.PaintTower
               }
           }
 
-          // Reactive systems are cleared before teardown so no collected entities are processed
-          // during shutdown.
-          systems.ClearReactiveSystems();
+          // Reactive systems are cleared after teardown, which destroys entities they collect, so
+          // no collected entities are processed or kept retained during shutdown.
           systems.TearDown();
           systems.Cleanup();
+          systems.ClearReactiveSystems();
           // The shared pool outlives this scene, so its groups, component pools and entities are
           // reset before the next game.
           Pools.sharedInstance.game.ClearGroups();

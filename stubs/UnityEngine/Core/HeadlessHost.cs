@@ -27,6 +27,7 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
+            DestroyPending();
             Time.Advance();
             var ops = AsyncOperation.pending.ToArray();
             AsyncOperation.pending.Clear();
@@ -38,14 +39,20 @@ namespace UnityEngine
             Resume(false);
             foreach (var mb in behaviours.ToArray()) if (mb.live && mb.started) Send(mb, "LateUpdate", null);
             StepTweens();
+            DestroyPending();
+            Resume(true);
+            Input.down.Clear();
+        }
+
+        // Destroys queued in the frame, or by input between frames (Unity handles input inside a frame), end before the next frame.
+        static void DestroyPending()
+        {
             while (pendingDestroy.Count > 0)
             {
                 var all = pendingDestroy.ToArray();
                 pendingDestroy.Clear();
                 foreach (var o in all) DestroyNow(o);
             }
-            Resume(true);
-            Input.down.Clear();
         }
 
         public static void RunSeconds(float seconds)

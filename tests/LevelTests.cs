@@ -1,0 +1,314 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BrataRen.MenuSystem;
+using BrataRen.PaintTower;
+using BrataRen.PaintTower.Bus;
+using BrataRen.PaintTower.Entitas;
+using Entitas;
+using UnityEngine;
+using Xunit;
+
+// Levels and stars, power-ups, pause/restart/home and settings.
+public class LevelTests
+{
+    static Pool Pool => Pools.sharedInstance.game;
+
+    // A returning player (consent, tutorial done) on a second start, so the menu shows the Level button.
+    static Game Returning()
+    {
+        var first = new Game();
+        first.ReturningPlayer();
+        first.Dispose();
+        return first.Restart();
+    }
+
+    static string Output(Action action)
+    {
+        var old = Console.Out;
+        var text = new StringWriter();
+        Console.SetOut(text);
+        try { action(); } finally { Console.SetOut(old); }
+        return text.ToString();
+    }
+
+    static Entity[] Pieces => Pool.GetGroup(GameMatcher.Piece).GetEntities().Where(e => e.hasView).ToArray();
+
+    static string Shape(Entity piece) =>
+        string.Join(" ", piece.piece.childPositions.Select(p => p.x + ":" + p.y).OrderBy(s => s));
+
+    static Transform Tile(Entity piece, int x, int y) =>
+        piece.view.gameObject.GetComponentsInChildren<TileController>().Select(t => t.transform)
+            .First(t => t.localPosition == new Vector3(x, y, 0));
+
+    static void Tap(Game game, Vector3 world) =>
+        game.Do(FormattableString.Invariant($"touch {world.x},{world.y}"));
+
+    // Draws a piece of these cells, the count set as a drop sets it.
+    static void DrawPiece(Game game, params (int x, int y)[] cells)
+    {
+        GameServices.ScoreManager.SetPieceCountToDB(cells.Length);
+        GameServices.ScoreManager.SetPieceCountAction();
+        game.Draw(cells);
+        game.Wait(3);
+    }
+
+    static void WaitUntil(Game game, Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) game.Wait(0.1f);
+        Assert.True(done());
+    }
+
+    static LevelButton[] LevelButtons(Game game) =>
+        game.Menu<LevelsMenu>().content.GetComponentsInChildren<LevelButton>(true);
+
+    [Fact]
+    public void PickALevelFromTheListAndPlayItWithItsStarLine()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/level");
+        var buttons = LevelButtons(game);
+        Assert.Equal(99, buttons.Length);
+        Assert.True(buttons[0].levelButton.interactable);
+        Assert.False(buttons[0].lockIcon.activeSelf);
+        Assert.All(buttons.Skip(1), b => Assert.True(b.lockIcon.activeSelf && !b.levelButton.interactable));
+        Assert.All(buttons, b => Assert.Equal(0f, b.starFillImage.fillAmount));
+
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+        Assert.Contains("[LevelInGameMenu] pieceCount: " + GameServices.ScoreManager.PieceCount + " | level: 1", game.Screen);
+        var line = Main.Instance.GetLineGameObject();
+        Assert.Same(line.GetComponent<LineController>().starLineSprite, line.GetComponent<SpriteRenderer>().sprite);
+        Assert.Empty(Pieces);
+    }
+
+    [Fact]
+    public void EachLinePassedGivesAStarAndThreeCompleteTheLevel()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/level");
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+        var hud = game.Menu<LevelInGameMenu>();
+        for (int star = 1; star <= 3; star++)
+        {
+            // The star line is placed where the next piece lands.
+            var line = Main.Instance.GetLineGameObject().transform;
+            line.position = new Vector3(line.position.x, 10 - GameServices.TowerDataManager.GetTowerHeight(), 0);
+            game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
+            WaitUntil(game, () => Pool.level.starCount == star);
+            var level = GameServices.LevelDataManager.GetLevelDatas();
+            Assert.Equal((star, true), (level[1].starCount, level[2].isUnlocked));
+            if (star == 3) break;
+            game.Wait(1.3f);
+            Assert.Equal(star / 3f, hud.starProgress.fillAmount, 3);
+        }
+        Assert.Contains("LEVEL COMPLETE", game.Screen);
+        game.Wait(2.5f);
+        Assert.StartsWith("[LevelsMenu]", game.Screen);
+        var buttons = LevelButtons(game);
+        Assert.Equal(1f, buttons[0].starFillImage.fillAmount);
+        Assert.True(buttons[1].levelButton.interactable);
+
+        using var again = game.Restart();
+        Assert.Contains("lastLevelId: 1/99", again.Screen);
+        again.Click("MainMenu/level");
+        Assert.True(LevelButtons(again)[1].levelButton.interactable);
+        Assert.Equal(1f, LevelButtons(again)[0].starFillImage.fillAmount);
+    }
+
+    [Fact]
+    public void AFailedLevelEndsBackAtTheListKeepingItsStars()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/level");
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+        SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object> { { "posY", -1.9f } });
+        Pool.ReplaceGameOver(false);
+        game.Wait(1);
+        Assert.StartsWith("[LevelsMenu]", game.Screen);
+        Assert.Equal(1 / 3f, LevelButtons(game)[0].starFillImage.fillAmount, 3);
+        Assert.True(LevelButtons(game)[1].levelButton.interactable);
+    }
+
+    [Fact]
+    public void TheListScrollsToTheRowOfTheLastLevel()
+    {
+        using var game = Returning();
+        GameServices.LevelDataManager.UnlockFirstXLevels(13);
+        game.Click("MainMenu/level");
+        Assert.Equal(1 - 12 / 3f / 33, game.Menu<LevelsMenu>().scrollRect.verticalNormalizedPosition, 4);
+        Assert.Equal(13, LevelButtons(game).Count(b => b.levelButton.interactable));
+    }
+
+    [Fact]
+    public void LevelStarsOnlyRiseAndUnlockTheNext()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/level");
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+        var levels = GameServices.LevelDataManager;
+        Pool.ReplaceLevel(1, 2);
+        game.Wait(0.1f);
+        Pool.ReplaceLevel(1, 1);
+        game.Wait(0.1f);
+        Assert.Equal(2, levels.GetLevelDatas()[1].starCount);
+        Assert.True(levels.GetLevelDatas()[2].isUnlocked);
+        Assert.False(levels.GetLevelDatas()[3].isUnlocked);
+        Assert.Equal(1, levels.GetLastLevelId());
+        Pool.ReplaceLevel(99, 1);
+        game.Wait(0.1f);
+        Assert.Equal(99, levels.GetLastLevelId());
+        Assert.Equal(99, levels.GetLevelDatas().Count);
+    }
+
+    [Fact]
+    public void APowerupBubbleSpinsAndTheWinFliesToItsButton()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        Pool.CreateEntity().AddBubble(BubbleType.POWER_UP, new Vector3(-6, 0, 0), false, false);
+        game.Wait(1);
+        var bubble = Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform;
+        UnityEngine.Random.InitState(1);
+        Tap(game, bubble.position);
+        Assert.True(game.Menu<PowerupSpinPopup>().gameObject.activeSelf);
+        game.Wait(3);
+        Assert.False(game.Menu<PowerupSpinPopup>().gameObject.activeSelf);
+        var hud = game.Menu<InGameMenu>();
+        Assert.Equal("2", hud.hammerCount.text);
+        Assert.Equal(hud.hammer.transform.position, hud.powerupImage[1].transform.position);
+        Assert.False(GameServices.AnimationManager.IsAnimationRunning());
+    }
+
+    [Fact]
+    public void HammerSplitsThePieceAndFreezeMakesEveryPieceStatic()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        DrawPiece(game, Game.Snake(5));
+        game.Click("InGameMenu/hammer");
+        Tap(game, Tile(Pieces.Single(), 2, 0).position);
+        game.Wait(1);
+        Assert.Equal(new[] { "0:0 1:0", "3:0 4:0" }, Pieces.Select(Shape).OrderBy(s => s));
+        Assert.Equal("0", game.Menu<InGameMenu>().hammerCount.text);
+
+        game.Click("InGameMenu/freeze");
+        game.Wait(1);
+        Assert.All(Pieces, p => Assert.Equal(RigidbodyType2D.Static, p.view.gameObject.GetComponent<Rigidbody2D>().bodyType));
+        Assert.All(Pieces.SelectMany(p => p.view.gameObject.GetComponentsInChildren<TileController>()),
+            t => Assert.Equal(PieceColorUtil.GetPieceColor(PieceColorUtil.FROZEN_COLOR_ID), t.GetComponent<SpriteRenderer>().color));
+        Assert.Equal("0", game.Menu<InGameMenu>().freezeCount.text);
+
+        game.Click("InGameMenu/pause");
+        game.Click("PausePopup/home");
+        using var again = game.Restart();
+        again.Click("MainMenu/play");
+        Assert.Contains("hammerCount: 0 | freezeCount: 0", again.Screen);
+    }
+
+    [Fact]
+    public void HammerKeepsAJoinedRemainderWholeWithoutTheHammeredTile()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        DrawPiece(game, (0, 1), (0, 0), (1, 0), (1, 1), (1, 2), (0, 2));
+        game.Click("InGameMenu/hammer");
+        Tap(game, Tile(Pieces.Single(), 1, 1).position);
+        game.Wait(1);
+        Assert.Equal(new[] { "0:0 0:1 0:2 1:0 1:2" }, Pieces.Select(Shape));
+    }
+
+    [Fact]
+    public void RestartReplaysTheSameLevelFromScratch()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/level");
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+        game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
+        SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object> { { "posY", -1.9f } });
+        game.Wait(2);
+        game.Click("LevelInGameMenu/pause");
+        Assert.Contains("[PausePopup] buttons: resume restart home", game.Screen);
+        Assert.Equal(0, Time.timeScale);
+        game.Click("PausePopup/restart");
+        game.Wait(1);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Contains("level: 1", game.Screen);
+        Assert.Equal((1, 0), (Pool.level.levelId, Pool.level.starCount));
+        Assert.Empty(Pieces);
+        Assert.Equal(0, GameServices.TowerDataManager.GetTowerHeight());
+    }
+
+    [Fact]
+    public void HomeKeepsTheEndlessTowerAndRestartClearsIt()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
+        game.Wait(3);
+        game.Click("InGameMenu/pause");
+        game.Click("PausePopup/home");
+        Assert.StartsWith("[MainMenu]", game.Screen);
+        using var again = game.Restart();
+        again.Click("MainMenu/play");
+        again.Wait(1);
+        Assert.Single(Pieces);
+        Assert.Contains("score: 5", again.Screen);
+        again.Click("InGameMenu/pause");
+        again.Click("PausePopup/restart");
+        again.Wait(1);
+        Assert.Empty(Pieces);
+        Assert.Contains("score: 0", again.Screen);
+    }
+
+    [Fact]
+    public void RestartShowsAnInterstitialFromTheThirdGameUnlessTheRatePromptIsDue()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        string Restart()
+        {
+            return Output(() =>
+            {
+                game.Click("InGameMenu/pause");
+                game.Click("PausePopup/restart");
+                game.Wait(1);
+            });
+        }
+        Assert.DoesNotContain("interstitial shown", Restart());
+        GameServices.DB.SetInt("gameindex", 57);
+        Assert.DoesNotContain("interstitial shown", Restart());
+        Main.Instance.SetAppRated();
+        Assert.Contains("interstitial shown", Restart());
+    }
+
+    [Fact]
+    public void SettingsToggleSoundKeptOnTheNextStartAndOpenPrivacyAndRestore()
+    {
+        using var game = Returning();
+        game.Click("MainMenu/settings");
+        game.Click("SettingsMenu/sound");
+        Assert.True(GameServices.Audio.IsMuted());
+        game.Click("SettingsMenu/privacySettings");
+        Assert.Contains("[ConsentDialog] privacyView", game.Screen);
+        Assert.Contains("[billing] purchases asked", Output(() => game.Click("SettingsMenu/restorePurchases")));
+        game.Click("SettingsMenu/close");
+        Assert.StartsWith("[MainMenu]", game.Screen);
+
+        using var again = game.Restart();
+        Assert.True(GameServices.Audio.IsMuted());
+        again.Click("MainMenu/settings");
+        again.Click("SettingsMenu/sound");
+        Assert.False(GameServices.Audio.IsMuted());
+    }
+}
