@@ -153,6 +153,8 @@ public class StartTests
         Assert.Contains("[PausePopup]", game.Screen);
         game.Do("key escape");
         Assert.DoesNotContain("PausePopup", game.Screen);
+        game.Do("key escape");
+        Assert.Contains("[MainMenu] lastLevelId: 0/99 | highscore: 5 | score: 5", game.Screen);
     }
 
     [Fact]
