@@ -205,14 +205,14 @@ public class StartTests
     {
         using var game = new Game();
         game.ReturningPlayer();
-        var icon = GameObject.Find("Canvas/MainMenu/theme/targetImage").GetComponent<UnityEngine.UI.Image>();
-        Assert.Equal("onSprite", icon.sprite.name);
+        var icon = GameObject.Find("Canvas/MainMenu/theme/icon").GetComponent<UnityEngine.UI.Image>();
+        Assert.Equal(("onSprite", new Color(0, 0, 0, 1)), (icon.sprite.name, icon.color));
         game.Click("MainMenu/theme");
-        Assert.Equal("offSprite", icon.sprite.name);
+        Assert.Equal(("offSprite", Color.white), (icon.sprite.name, icon.color));
         Assert.Equal(ThemeUtil.Themes[1].background, Camera.main.backgroundColor);
 
         using var again = game.Restart();
-        Assert.Equal("offSprite", GameObject.Find("Canvas/MainMenu/theme/targetImage").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.Equal("offSprite", GameObject.Find("Canvas/MainMenu/theme/icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
         again.Click("MainMenu/play");
         again.Wait(1);
         var tile = Pools.sharedInstance.game.GetGroup(GameMatcher.BoardTile).GetEntities().First();
