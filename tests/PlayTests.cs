@@ -205,4 +205,19 @@ public class PlayTests
         Assert.Equal(new[] { "newg", "newg" }, Events("start"));
         Assert.Empty(Pieces());
     }
+
+    [Fact]
+    public void LeavingTheFirstGamesReschedulesNotificationsAndTheThirdShowsAnInterstitial()
+    {
+        using var game = Playing();
+        for (int i = 0; i < 3; i++)
+        {
+            if (i > 0) game.Click("MainMenu/play");
+            game.Click("InGameMenu/pause");
+            var output = Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
+            Assert.Equal(i < 2, output.Contains("[OS notifications] schedule"));
+            Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
+        }
+        Assert.Equal(new[] { "backtomenu", "backtomenu", "backtomenu" }, Events("endgame"));
+    }
 }
