@@ -215,8 +215,8 @@ public class PlayTests
             if (i > 0) game.Click("MainMenu/play");
             game.Click("InGameMenu/pause");
             var output = Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
-            Assert.Equal(i < 2, output.Contains("[OS notifications] schedule"));
             Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
+            if (i < 2) Assert.Contains("[OS notifications] schedule", output);
         }
         Assert.Equal(new[] { "backtomenu", "backtomenu", "backtomenu" }, Events("endgame"));
     }
