@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using BrataRen.MenuSystem;
 using BrataRen.PaintTower;
 using BrataRen.PaintTower.Bus;
 using BrataRen.PaintTower.Entitas;
 using Entitas;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Levels and stars, power-ups, pause/restart/home and settings.
@@ -60,6 +62,22 @@ public class LevelTests
         Assert.True(done());
     }
 
+    static void PlayLevelOne(Game game)
+    {
+        game.Click("MainMenu/level");
+        game.Click("LevelsMenu/content/LevelButton/levelButton");
+        game.Wait(1);
+    }
+
+    static void Play(Game game)
+    {
+        game.Click("MainMenu/play");
+        game.Wait(1);
+    }
+
+    static void PassLine() =>
+        SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object> { { "posY", -1.9f } });
+
     static LevelButton[] LevelButtons(Game game) =>
         game.Menu<LevelsMenu>().content.GetComponentsInChildren<LevelButton>(true);
 
@@ -87,17 +105,19 @@ public class LevelTests
     public void EachLinePassedGivesAStarAndThreeCompleteTheLevel()
     {
         using var game = Returning();
-        game.Click("MainMenu/level");
-        game.Click("LevelsMenu/content/LevelButton/levelButton");
-        game.Wait(1);
+        PlayLevelOne(game);
         var hud = game.Menu<LevelInGameMenu>();
         for (int star = 1; star <= 3; star++)
         {
             // The star line is placed where the next piece lands.
             var line = Main.Instance.GetLineGameObject().transform;
             line.position = new Vector3(line.position.x, 10 - GameServices.TowerDataManager.GetTowerHeight(), 0);
-            game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
-            WaitUntil(game, () => Pool.level.starCount == star);
+            var sounds = Output(() =>
+            {
+                game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
+                WaitUntil(game, () => Pool.level.starCount == star);
+            });
+            Assert.Contains("[sound] LINE_PASSED_" + star, sounds);
             var level = GameServices.LevelDataManager.GetLevelDatas();
             Assert.Equal((star, true), (level[1].starCount, level[2].isUnlocked));
             if (star == 3) break;
@@ -122,10 +142,8 @@ public class LevelTests
     public void AFailedLevelEndsBackAtTheListKeepingItsStars()
     {
         using var game = Returning();
-        game.Click("MainMenu/level");
-        game.Click("LevelsMenu/content/LevelButton/levelButton");
-        game.Wait(1);
-        SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object> { { "posY", -1.9f } });
+        PlayLevelOne(game);
+        PassLine();
         Pool.ReplaceGameOver(false);
         game.Wait(1);
         Assert.StartsWith("[LevelsMenu]", game.Screen);
@@ -147,9 +165,7 @@ public class LevelTests
     public void LevelStarsOnlyRiseAndUnlockTheNext()
     {
         using var game = Returning();
-        game.Click("MainMenu/level");
-        game.Click("LevelsMenu/content/LevelButton/levelButton");
-        game.Wait(1);
+        PlayLevelOne(game);
         var levels = GameServices.LevelDataManager;
         Pool.ReplaceLevel(1, 2);
         game.Wait(0.1f);
@@ -169,8 +185,7 @@ public class LevelTests
     public void APowerupBubbleSpinsAndTheWinFliesToItsButton()
     {
         using var game = Returning();
-        game.Click("MainMenu/play");
-        game.Wait(1);
+        Play(game);
         Pool.CreateEntity().AddBubble(BubbleType.POWER_UP, new Vector3(-6, 0, 0), false, false);
         game.Wait(1);
         var bubble = Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform;
@@ -186,11 +201,27 @@ public class LevelTests
     }
 
     [Fact]
+    public void ALostSpinOffersARespinAndClosesWithNothingWon()
+    {
+        using var game = Returning();
+        Play(game);
+        Pool.CreateEntity().AddBubble(BubbleType.POWER_UP, new Vector3(-6, 0, 0), false, false);
+        game.Wait(1);
+        UnityEngine.Random.InitState(2);
+        Tap(game, Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform.position);
+        game.Wait(2);
+        Assert.Contains("[PowerupSpinPopup] resultText: Try again buttons: respin close", game.Screen);
+        game.Click("PowerupSpinPopup/close");
+        Assert.Equal(1, Time.timeScale);
+        Assert.Contains("hammerCount: 1 | freezeCount: 1", game.Screen);
+        Assert.Contains("scoreMultiplier: x1", game.Screen);
+    }
+
+    [Fact]
     public void HammerSplitsThePieceAndFreezeMakesEveryPieceStatic()
     {
         using var game = Returning();
-        game.Click("MainMenu/play");
-        game.Wait(1);
+        Play(game);
         DrawPiece(game, Game.Snake(5));
         game.Click("InGameMenu/hammer");
         Tap(game, Tile(Pieces.Single(), 2, 0).position);
@@ -216,8 +247,7 @@ public class LevelTests
     public void HammerKeepsAJoinedRemainderWholeWithoutTheHammeredTile()
     {
         using var game = Returning();
-        game.Click("MainMenu/play");
-        game.Wait(1);
+        Play(game);
         DrawPiece(game, (0, 1), (0, 0), (1, 0), (1, 1), (1, 2), (0, 2));
         game.Click("InGameMenu/hammer");
         Tap(game, Tile(Pieces.Single(), 1, 1).position);
@@ -229,11 +259,9 @@ public class LevelTests
     public void RestartReplaysTheSameLevelFromScratch()
     {
         using var game = Returning();
-        game.Click("MainMenu/level");
-        game.Click("LevelsMenu/content/LevelButton/levelButton");
-        game.Wait(1);
+        PlayLevelOne(game);
         game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
-        SimpleBus.PublishGameEvent(GameEvent.LINE_REACHED, new Dictionary<string, object> { { "posY", -1.9f } });
+        PassLine();
         game.Wait(2);
         game.Click("LevelInGameMenu/pause");
         Assert.Contains("[PausePopup] buttons: resume restart home", game.Screen);
@@ -251,16 +279,14 @@ public class LevelTests
     public void HomeKeepsTheEndlessTowerAndRestartClearsIt()
     {
         using var game = Returning();
-        game.Click("MainMenu/play");
-        game.Wait(1);
+        Play(game);
         game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
         game.Wait(3);
         game.Click("InGameMenu/pause");
         game.Click("PausePopup/home");
         Assert.StartsWith("[MainMenu]", game.Screen);
         using var again = game.Restart();
-        again.Click("MainMenu/play");
-        again.Wait(1);
+        Play(again);
         Assert.Single(Pieces);
         Assert.Contains("score: 5", again.Screen);
         again.Click("InGameMenu/pause");
@@ -274,8 +300,7 @@ public class LevelTests
     public void RestartShowsAnInterstitialFromTheThirdGameUnlessTheRatePromptIsDue()
     {
         using var game = Returning();
-        game.Click("MainMenu/play");
-        game.Wait(1);
+        Play(game);
         string Restart()
         {
             return Output(() =>
@@ -306,9 +331,13 @@ public class LevelTests
         Assert.StartsWith("[MainMenu]", game.Screen);
 
         using var again = game.Restart();
-        Assert.True(GameServices.Audio.IsMuted());
         again.Click("MainMenu/settings");
+        var sound = again.Menu<SettingsMenu>().sound.GetComponent<ToggleButton>();
+        object Field(string name) => typeof(ToggleButton).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+        var icon = (Image)Field("targetImage");
+        Assert.Same(Field("offSprite"), icon.sprite);
         again.Click("SettingsMenu/sound");
         Assert.False(GameServices.Audio.IsMuted());
+        Assert.Same(Field("onSprite"), icon.sprite);
     }
 }
