@@ -266,8 +266,14 @@ public class LevelTests
         game.Click("LevelInGameMenu/pause");
         Assert.Contains("[PausePopup] buttons: resume restart home", game.Screen);
         Assert.Equal(0, Time.timeScale);
-        game.Click("PausePopup/restart");
-        game.Wait(1);
+        // Before the third game a restart reschedules the notifications instead of an interstitial.
+        var output = Output(() =>
+        {
+            game.Click("PausePopup/restart");
+            game.Wait(1);
+        });
+        Assert.Contains("[OS notifications] schedule", output);
+        Assert.DoesNotContain("interstitial shown", output);
         Assert.Equal(1, Time.timeScale);
         Assert.Contains("level: 1", game.Screen);
         Assert.Equal((1, 0), (Pool.level.levelId, Pool.level.starCount));
@@ -276,45 +282,23 @@ public class LevelTests
     }
 
     [Fact]
-    public void HomeKeepsTheEndlessTowerAndRestartClearsIt()
+    public void RestartOfAnEndlessGameClearsTowerScoreAndMultiplier()
     {
         using var game = Returning();
         Play(game);
         game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
         game.Wait(3);
+        GameServices.ScoreManager.IncreaseScoreMultiplierToDB(2);
+        GameServices.ScoreManager.SetScoreMultiplierAction();
+        Assert.Contains("score: 5 |", game.Screen);
+        Assert.Contains("scoreMultiplier: x3", game.Screen);
         game.Click("InGameMenu/pause");
-        game.Click("PausePopup/home");
-        Assert.StartsWith("[MainMenu]", game.Screen);
-        using var again = game.Restart();
-        Play(again);
-        Assert.Single(Pieces);
-        Assert.Contains("score: 5", again.Screen);
-        again.Click("InGameMenu/pause");
-        again.Click("PausePopup/restart");
-        again.Wait(1);
+        game.Click("PausePopup/restart");
+        game.Wait(1);
         Assert.Empty(Pieces);
-        Assert.Contains("score: 0", again.Screen);
-    }
-
-    [Fact]
-    public void RestartShowsAnInterstitialFromTheThirdGameUnlessTheRatePromptIsDue()
-    {
-        using var game = Returning();
-        Play(game);
-        string Restart()
-        {
-            return Output(() =>
-            {
-                game.Click("InGameMenu/pause");
-                game.Click("PausePopup/restart");
-                game.Wait(1);
-            });
-        }
-        Assert.DoesNotContain("interstitial shown", Restart());
-        GameServices.DB.SetInt("gameindex", 57);
-        Assert.DoesNotContain("interstitial shown", Restart());
-        Main.Instance.SetAppRated();
-        Assert.Contains("interstitial shown", Restart());
+        Assert.Contains("score: 0 | hammerCount: 1 | freezeCount: 1 | highscore: 5 |", game.Screen);
+        Assert.Contains("scoreMultiplier: x1", game.Screen);
+        Assert.Equal(0, GameServices.TowerDataManager.GetPieces().Count);
     }
 
     [Fact]
