@@ -112,12 +112,12 @@ public class AdsTests
         GameServices.DB.SetInt("gameindex", 56);
         game.Click("MainMenu/play");
         game.Wait(1);
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Click("PausePopup/restart");
         game.Wait(1);
         Assert.DoesNotContain("[ads] interstitial shown", output.Take());
         BrataRen.PaintTower.Main.Instance.SetAppRated();
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Click("PausePopup/restart");
         game.Wait(1);
         Assert.Contains("[ads] interstitial shown", output.Take());
@@ -131,10 +131,10 @@ public class AdsTests
         PlayAndLeave(game);
         PlayAndLeave(game);
         game.Click("MainMenu/play");
-        game.Click("InGameMenu/rewardedVideo");
+        game.Click("InGameMenu/hud/rewardedVideo");
         game.Wait(3);
         Assert.Contains("scoreMultiplier: x2", game.Screen);
-        Assert.False(Shown("InGameMenu/rewardedVideo"));
+        Assert.False(Shown("InGameMenu/hud/rewardedVideo"));
         var video = AnalyticsBackend.Events.Where(e => e.name == "rewarded_video");
         Assert.Equal(new[] { "appear", "click", "success" }, video.Select(e => e.data["state"]).Distinct());
         Assert.All(video, e => Assert.Equal("2", e.data["gameindex"]));
@@ -148,11 +148,11 @@ public class AdsTests
         game.Wait(2.5f);
         AdNetworkSdk.SkipVideos = true;
         game.Click("MainMenu/play");
-        game.Click("InGameMenu/rewardedVideo");
+        game.Click("InGameMenu/hud/rewardedVideo");
         game.Wait(2.5f);
         Assert.Contains("scoreMultiplier: x2", game.Screen);
         Assert.Equal("dismiss", AnalyticsBackend.Events.Last(e => e.name == "rewarded_video" && e.data["state"] != "appear").data["state"]);
-        Assert.True(Shown("InGameMenu/rewardedVideo"));
+        Assert.True(Shown("InGameMenu/hud/rewardedVideo"));
     }
 
     [Fact]

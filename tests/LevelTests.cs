@@ -223,20 +223,20 @@ public class LevelTests
         using var game = Returning();
         Play(game);
         DrawPiece(game, Game.Snake(5));
-        game.Click("InGameMenu/hammer");
+        game.Click("InGameMenu/hud/hammer");
         Tap(game, Tile(Pieces.Single(), 2, 0).position);
         game.Wait(1);
         Assert.Equal(new[] { "0:0 1:0", "3:0 4:0" }, Pieces.Select(Shape).OrderBy(s => s));
         Assert.Equal("0", game.Menu<InGameMenu>().hammerCount.text);
 
-        game.Click("InGameMenu/freeze");
+        game.Click("InGameMenu/hud/freeze");
         game.Wait(1);
         Assert.All(Pieces, p => Assert.Equal(RigidbodyType2D.Static, p.view.gameObject.GetComponent<Rigidbody2D>().bodyType));
         Assert.All(Pieces.SelectMany(p => p.view.gameObject.GetComponentsInChildren<TileController>()),
             t => Assert.Equal(PieceColorUtil.GetPieceColor(PieceColorUtil.FROZEN_COLOR_ID), t.GetComponent<SpriteRenderer>().color));
         Assert.Equal("0", game.Menu<InGameMenu>().freezeCount.text);
 
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Click("PausePopup/home");
         using var again = game.Restart();
         again.Click("MainMenu/play");
@@ -249,7 +249,7 @@ public class LevelTests
         using var game = Returning();
         Play(game);
         DrawPiece(game, (0, 1), (0, 0), (1, 0), (1, 1), (1, 2), (0, 2));
-        game.Click("InGameMenu/hammer");
+        game.Click("InGameMenu/hud/hammer");
         Tap(game, Tile(Pieces.Single(), 1, 1).position);
         game.Wait(1);
         Assert.Equal(new[] { "0:0 0:1 0:2 1:0 1:2" }, Pieces.Select(Shape));
@@ -263,7 +263,7 @@ public class LevelTests
         game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
         PassLine();
         game.Wait(2);
-        game.Click("LevelInGameMenu/pause");
+        game.Click("LevelInGameMenu/hud/pause");
         Assert.Contains("[PausePopup] buttons: resume restart home", game.Screen);
         Assert.Equal(0, Time.timeScale);
         // Before the third game a restart reschedules the notifications instead of an interstitial.
@@ -292,7 +292,7 @@ public class LevelTests
         GameServices.ScoreManager.SetScoreMultiplierAction();
         Assert.Contains("score: 5 |", game.Screen);
         Assert.Contains("scoreMultiplier: x3", game.Screen);
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Click("PausePopup/restart");
         game.Wait(1);
         Assert.Empty(Pieces);

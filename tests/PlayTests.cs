@@ -104,7 +104,7 @@ public class PlayTests
         game.Draw(Game.Snake(Count));
         game.Wait(2);
         var placed = Pieces().Single().position;
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Click("PausePopup/home");
         Assert.StartsWith("[MainMenu]", game.Screen);
         Assert.Equal(new[] { "backtomenu" }, Events("endgame"));
@@ -136,7 +136,7 @@ public class PlayTests
         Drag(finger, cells[n - 1]);
         Assert.Equal(("ok", n), (Hud(game), Marked("board").Split(' ').Length));
 
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         Drag(finger, cells[n]);
         HeadlessHost.RunFrame();
         Assert.Equal(("", "", n.ToString()), (Marked("board"), Marked("shadow"), Hud(game)));
@@ -213,7 +213,7 @@ public class PlayTests
         for (int i = 0; i < 3; i++)
         {
             if (i > 0) game.Click("MainMenu/play");
-            game.Click("InGameMenu/pause");
+            game.Click("InGameMenu/hud/pause");
             var output = Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
             Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
             if (i < 2) Assert.Contains("[OS notifications] schedule", output);

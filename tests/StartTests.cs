@@ -41,7 +41,7 @@ public class StartTests
         game.Wait(1);
         Assert.Contains("[TutorialPopup] dialogue/ReferenceText(Clone): Build your tower from the top down! buttons: nextButton", game.Screen);
         Assert.Equal(0, Time.timeScale);
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         Assert.DoesNotContain("PausePopup", game.Screen);
 
         game.Click("TutorialPopup/nextButton");
@@ -56,7 +56,7 @@ public class StartTests
         Assert.DoesNotContain("TutorialPopup", game.Screen);
         Assert.True(GameServices.TutorialManager.IsTutorialDone());
         game.Wait(3);
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         Assert.Contains("[PausePopup]", game.Screen);
     }
 
@@ -144,12 +144,12 @@ public class StartTests
         game.Click("MainMenu/play");
         game.Wait(1);
         game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         game.Do("key escape");
         Assert.DoesNotContain("PausePopup", game.Screen);
         Assert.Contains("[InGameMenu]", game.Screen);
         game.Wait(3);
-        game.Click("InGameMenu/pause");
+        game.Click("InGameMenu/hud/pause");
         Assert.Contains("[PausePopup]", game.Screen);
         game.Do("key escape");
         Assert.DoesNotContain("PausePopup", game.Screen);
@@ -164,8 +164,8 @@ public class StartTests
         game.ReturningPlayer();
         HeadlessHost.Click(GameObject.Find("Canvas/MainMenu/settings"));
         HeadlessHost.RunSeconds(0.1f);
-        var fadeIn = game.Menu<SettingsMenu>().transform.Find("Transition").GetComponent<CanvasGroup>();
-        var fadeOut = game.Menu<MainMenu>().transform.Find("Transition").GetComponent<CanvasGroup>();
+        var fadeIn = game.Menu<SettingsMenu>().GetComponent<CanvasGroup>();
+        var fadeOut = game.Menu<MainMenu>().GetComponent<CanvasGroup>();
         Assert.InRange(fadeIn.alpha, 0.05f, 0.95f);
         Assert.InRange(fadeOut.alpha, 0.05f, 0.95f);
         Assert.False(fadeOut.blocksRaycasts);
