@@ -42,7 +42,7 @@ public static class Program
                 HeadlessHost.Click(target);
                 break;
             case "touch":
-                HeadlessHost.Touch(words.Skip(1).Select(Point).ToArray());
+                Touch(words.Skip(1).Select(Point).ToArray());
                 break;
             case "key" when words.Length > 1 && words[1] == "escape":
                 HeadlessHost.PressKey(KeyCode.Escape);
@@ -60,6 +60,18 @@ public static class Program
                 throw new ArgumentException("unknown line: " + line);
         }
         HeadlessHost.RunSeconds(0.5f);
+    }
+
+    static DateTime lastTouch = DateTime.MinValue;
+
+    // A finger as a person moves it: the game ignores a new piece for up to 0.75 s of wall-clock time after a
+    // drop, so a touch starts at least 0.8 s after the previous one, however fast the lines come in.
+    public static void Touch(Vector2[] worldPoints)
+    {
+        var wait = lastTouch.AddMilliseconds(800) - DateTime.Now;
+        if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
+        HeadlessHost.Touch(worldPoints);
+        lastTouch = DateTime.Now;
     }
 
     static Vector2 Point(string text)

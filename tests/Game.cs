@@ -42,8 +42,6 @@ public sealed class Game : IDisposable
         return new Game(true, DataPath, () => BillingStandIn.Paid.AddRange(paid));
     }
 
-    static DateTime lastDraw = DateTime.MinValue;
-
     public string Screen => Program.Screen();
     public void Do(string line) => Program.Run(line);
     public void Wait(float seconds) => HeadlessHost.RunSeconds(seconds);
@@ -59,14 +57,10 @@ public sealed class Game : IDisposable
         GameServices.TutorialManager.SetTutorialDone();
     }
 
-    // A finger drawn through board cells (x 0-4, y 0-2) and lifted. The game ignores a new piece for up to
-    // 0.75 s of wall-clock time after a drop, so a draw starts at least that long after the previous one.
+    // A finger drawn through board cells (x 0-4, y 0-2) and lifted, paced as the example paces touches.
     public void Draw(params (int x, int y)[] cells)
     {
-        var wait = lastDraw.AddMilliseconds(800) - DateTime.Now;
-        if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
-        HeadlessHost.Touch(cells.Select(c => (Vector2)BrataRen.PaintTower.Entitas.BoardUtil.GetWorldPositionOfGridIndex(new IntVector2(c.x, c.y))).ToArray());
-        lastDraw = DateTime.Now;
+        Program.Touch(cells.Select(c => (Vector2)BrataRen.PaintTower.Entitas.BoardUtil.GetWorldPositionOfGridIndex(new IntVector2(c.x, c.y))).ToArray());
         Wait(0.5f);
     }
 
