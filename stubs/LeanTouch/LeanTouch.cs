@@ -8,7 +8,6 @@ namespace Lean
 {
     public class LeanFinger
     {
-        public int Index;
         public Vector2 StartScreenPosition, LastScreenPosition, ScreenPosition;
 
         // Live: true while an active raycast-target Graphic is under the finger.

@@ -9,10 +9,9 @@ public class LTDescr
 {
     static int lastId;
     public int id { get; } = ++lastId;
-    public int uniqueId => id;
     internal GameObject target;
     internal bool hasTarget, ignoreTimeScale, completeOnRepeat, started, done;
-    internal float time, passed, delay;
+    internal float time, passed;
     internal int loopCount;
     internal LeanTweenType ease = LeanTweenType.linear;
     internal Vector3 from, to;
@@ -22,7 +21,6 @@ public class LTDescr
     internal Action onComplete;
 
     public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
-    public LTDescr setDelay(float delay) { this.delay = delay; return this; }
     public LTDescr setIgnoreTimeScale(bool useUnScaledTime) { ignoreTimeScale = useUnScaledTime; return this; }
     public LTDescr setRepeat(int repeat) { loopCount = repeat; return this; }
     public LTDescr setOnCompleteOnRepeat(bool isOn) { completeOnRepeat = isOn; return this; }
@@ -33,7 +31,6 @@ public class LTDescr
     internal bool Step(float dt)
     {
         if (hasTarget && target == null) return true;
-        if (delay > 0) { delay -= dt; if (delay > 0) return false; dt = -delay; delay = 0; }
         if (!started) { started = true; if (startValue != null) from = startValue(); }
         passed += dt;
         float r = time <= 0 ? 1 : Math.Min(passed / time, 1);
@@ -83,7 +80,6 @@ public static class LeanTween
     }
 
     public static void cancel(int uniqueId) { foreach (var d in tweens) if (d.id == uniqueId) d.done = true; }
-    public static void cancel(GameObject gameObject) { foreach (var d in tweens) if (d.hasTarget && d.target == gameObject) d.done = true; }
 
     // Tweens started during this step (e.g. from a callback) first move on the next frame.
     internal static void Update()

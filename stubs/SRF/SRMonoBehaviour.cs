@@ -1,4 +1,4 @@
-// Stand-in for the SRF utility library's SRMonoBehaviour (headless): cached object and transform.
+// Stand-in for the SRF utility library's SRMonoBehaviour (headless): cached object.
 using UnityEngine;
 
 namespace SRF
@@ -6,6 +6,5 @@ namespace SRF
     public abstract class SRMonoBehaviour : MonoBehaviour
     {
         public GameObject CachedGameObject => gameObject;
-        public Transform CachedTransform => transform;
     }
 }

@@ -11,16 +11,12 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public void SetText(string sourceText) => text = sourceText;
         public float fontSize { get; set; } = 36;
         public float fontSizeMin { get; set; }
         public float fontSizeMax { get; set; }
-        public bool enableAutoSizing { get; set; }
         public TMP_FontAsset font { get; set; }
         public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text { }
 }

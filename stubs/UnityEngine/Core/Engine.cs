@@ -37,7 +37,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
         public static void LogException(Exception e) =>
@@ -79,14 +78,6 @@ namespace UnityEngine
         static Dictionary<string, object> Data =>
             data ??= File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath), settings) : new Dictionary<string, object>();
 
-        public static void SetInt(string key, int value) => Data[key] = (long)value;
-        public static void SetFloat(string key, float value) => Data[key] = (double)value;
-        public static void SetString(string key, string value) => Data[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Data.TryGetValue(key, out var v) && v is double d ? (float)d : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
         public static void DeleteAll() => Data.Clear();
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));
         internal static void Unload() => data = null;
@@ -99,9 +90,6 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => down.Contains(key);
-        public static int touchCount => 0;
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public static class Screen
@@ -151,16 +139,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
             { ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["UI"] = 5, ["Board"] = 8, ["Tile"] = 9, ["Bubble"] = 10 };
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string layerName) => layerName != null && layers.TryGetValue(layerName, out int l) ? l : -1;
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
-            return m;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -170,22 +149,19 @@ namespace UnityEngine
 
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
     }
 
     public sealed class AddComponentMenu : Attribute
@@ -193,11 +169,7 @@ namespace UnityEngine
         public AddComponentMenu(string menuName) { }
     }
 
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-    }
+    public sealed class CreateAssetMenuAttribute : Attribute { }
 }
 
 namespace UnityEngine.SocialPlatforms

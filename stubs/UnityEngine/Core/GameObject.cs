@@ -9,7 +9,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, held, isAsset, dying;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -51,8 +50,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+                if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = Attach((Component)Activator.CreateInstance(type, true));
             c.Refresh();
             return c;
@@ -172,7 +170,6 @@ namespace UnityEngine
             set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
 
@@ -206,7 +203,6 @@ namespace UnityEngine
             l.Insert(Math.Clamp(index, 0, l.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         internal virtual void CopyLocal(Transform src)
         {

@@ -1,10 +1,7 @@
 // Stand-in for Unity's audio (headless): AudioSource and AudioClip store what is set; a one-shot prints the clip's name.
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
@@ -16,8 +13,6 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
     }
 }

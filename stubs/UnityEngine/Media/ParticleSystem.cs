@@ -23,10 +23,7 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
 
-        public void Play(bool withChildren = true) => isPlaying = true;
-        public void Stop(bool withChildren = true) => isPlaying = false;
-        public void Clear(bool withChildren = true) => particleCount = 0;
         public void Emit(int count) => particleCount += count;
-        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep = true) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 }

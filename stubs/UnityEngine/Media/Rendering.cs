@@ -1,12 +1,7 @@
 // Stand-in for Unity's rendering types (headless): renderers, sprites, textures, materials; they store what is set and draw nothing.
 namespace UnityEngine
 {
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public Material material { get; set; }
-    }
+    public class Renderer : Component { }
 
     public class SpriteRenderer : Renderer
     {
@@ -18,15 +13,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; set; }
-        public Texture2D texture { get; set; }
     }
 
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-    }
-
-    public class Shader : Object { }
+    public class Material : Object { }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14 }
 
@@ -54,14 +43,12 @@ namespace UnityEngine
             }
             return data != null && data.Length > 0;
         }
-        public void Apply() { }
     }
 
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
         public RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public static class GL

@@ -30,6 +30,5 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get; set; } = Color.white;
         public virtual bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public virtual void SetLayoutDirty() { }
@@ -84,6 +83,5 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 }
