@@ -1,7 +1,6 @@
 // Stand-in for the platform billing service (headless): lists the game's products with prices, answers every purchase unpaid unless a test's own call sets PayNextPurchase, and keeps the account's paid purchases in memory.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public static class BillingStandIn
 {

@@ -8,13 +8,11 @@ namespace Entitas
     {
         public readonly string poolName;
         public readonly string[] componentNames;
-        public readonly Type[] componentTypes;
 
         public PoolMetaData(string poolName, string[] componentNames, Type[] componentTypes)
         {
             this.poolName = poolName;
             this.componentNames = componentNames;
-            this.componentTypes = componentTypes;
         }
     }
 

@@ -8,7 +8,7 @@ namespace Lean
 {
     public class LeanFinger
     {
-        public Vector2 StartScreenPosition, LastScreenPosition, ScreenPosition;
+        public Vector2 ScreenPosition;
 
         // Live: true while an active raycast-target Graphic is under the finger.
         public bool IsOverGui => LeanTouch.RaycastGui(ScreenPosition).Count > 0;
@@ -50,11 +50,9 @@ namespace UnityEngine
             {
                 bool up = i == worldPoints.Length;
                 Vector2 p = up ? last : (Vector2)Camera.main.WorldToScreenPoint(worldPoints[i]);
-                f.LastScreenPosition = i == 0 ? p : last;
                 f.ScreenPosition = p;
                 if (i == 0)
                 {
-                    f.StartScreenPosition = p;
                     Lean.LeanTouch.Raise(0, f);
                     Lean.LeanTouch.Raise(1, f);
                     EventSystems.EventSystem.current.Press(p);

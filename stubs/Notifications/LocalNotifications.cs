@@ -7,8 +7,6 @@ public static class LocalNotifications
     public class Scheduled
     {
         public int id;
-        public string title;
-        public string body;
         public DateTime fireTime;
     }
 
@@ -16,7 +14,7 @@ public static class LocalNotifications
 
     public static void Schedule(int id, string title, string body, DateTime fireTime)
     {
-        Pending[id] = new Scheduled { id = id, title = title, body = body, fireTime = fireTime };
+        Pending[id] = new Scheduled { id = id, fireTime = fireTime };
         Console.WriteLine("[OS notifications] schedule " + id + " at " + fireTime.ToString("u") + ": " + title + " / " + body);
     }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrataRen.PaintTower;
 using BrataRen.PaintTower.Bus;
 using BrataRen.PaintTower.Entitas;
 using TMPro;

@@ -11,8 +11,7 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         MinMaxGradient startColor = Color.white;
         public MainModule main => new MainModule(this);
-        public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
 
         public void Emit(int count) => particleCount += count;

@@ -22,25 +22,19 @@ namespace UnityEngine
     public class Texture : Object
     {
         public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        internal byte[] data;
         public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { this.width = width; }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
-        // Keeps the bytes; a PNG's size is read from its header.
+        // A PNG's width is read from its header.
         public bool LoadImage(byte[] data)
         {
-            this.data = data;
             if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
                 width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            }
             return data != null && data.Length > 0;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's VideoPlayer (headless): stores the url and play state, shows nothing.
+// Stand-in for Unity's VideoPlayer (headless): stores the url, shows nothing.
 namespace UnityEngine.Video
 {
     public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
@@ -7,9 +7,8 @@ namespace UnityEngine.Video
     {
         public string url { get; set; }
         public VideoAudioOutputMode audioOutputMode { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
         public void EnableAudioTrack(ushort trackIndex, bool enabled) { }
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { }
     }

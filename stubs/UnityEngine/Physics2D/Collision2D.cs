@@ -6,12 +6,10 @@ namespace UnityEngine
         internal Collision2D(Collider2D incoming, Collider2D own, Vector2 point)
         {
             collider = incoming;
-            otherCollider = own;
-            contacts = new[] { new ContactPoint2D { point = point, collider = incoming, otherCollider = own } };
+            contacts = new[] { new ContactPoint2D { point = point, otherCollider = own } };
         }
 
         public Collider2D collider { get; private set; }
-        public Collider2D otherCollider { get; private set; }
         public ContactPoint2D[] contacts { get; private set; }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
@@ -20,14 +18,12 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; internal set; }
-        public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }

@@ -76,7 +76,7 @@ namespace UnityEngine
                 float t;
                 if ((layerMask & (1 << it.c.gameObject.layer)) == 0 || !it.b.Ray(origin, dir, out t) || t > distance) continue;
                 if (best.collider == null || t < best.distance || t == best.distance && best.collider.isTrigger && !it.c.isTrigger)
-                    best = new RaycastHit2D { collider = it.c, point = origin + dir * t, distance = t };
+                    best = new RaycastHit2D { collider = it.c, distance = t };
             }
             return best;
         }

@@ -27,15 +27,11 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public Vector2 screenPosition;
-        public int index;
     }
 
     public class EventSystem : UIBehaviour
@@ -64,7 +60,7 @@ namespace UnityEngine.EventSystems
         {
             raycastResults.Clear();
             foreach (var g in UI.Graphic.HitsAt(eventData.position))
-                raycastResults.Add(new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position, index = raycastResults.Count });
+                raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
         }
 
         // Input module part: press goes to the topmost hit's down handler (else its click handler), click on release over the same one.
@@ -75,10 +71,8 @@ namespace UnityEngine.EventSystems
             RaycastAll(pressData, hits);
             press = null;
             if (hits.Count == 0) return;
-            pressData.pointerCurrentRaycast = hits[0];
             var d = pressData;
             press = ExecuteHierarchy<IPointerDownHandler>(hits[0].gameObject, h => h.OnPointerDown(d)) ?? HandlerOf<IPointerClickHandler>(hits[0].gameObject);
-            pressData.pointerPress = press;
         }
 
         internal void Release(Vector2 pos)

@@ -4,7 +4,6 @@ namespace BrataRen.PaintTower.Analytics
 {
     using BrataRen.Framework.Services;
     using BrataRen.PaintTower.Bus;
-    using BrataRen.PaintTower.Entitas;
 
     /// <summary>
     ///     Turns the game's bus events into analytics events and keeps the game index and duration.

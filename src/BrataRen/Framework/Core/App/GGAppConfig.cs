@@ -12,8 +12,6 @@ namespace BrataRen.Framework.Core.App
   {
     public readonly string appId;
     public readonly Action<ABTestInstanceData> onABRegisterSuccess;
-    public readonly Action<int, string> onABRegisterFail;
-    public readonly Action<string, string> onABExitTest;
     public readonly Action onABTestBootFlowCompleted;
     public readonly GDPRClientServiceConsts.DeleteDataFromDevice deleteDataFromDevice;
 
@@ -23,8 +21,6 @@ namespace BrataRen.Framework.Core.App
     {
       appId = i_appId;
       onABRegisterSuccess = i_onABRegisterSuccess;
-      onABRegisterFail = i_onABRegisterFail;
-      onABExitTest = i_onABExitTest;
       onABTestBootFlowCompleted = i_onABTestBootFlowCompleted;
       deleteDataFromDevice = i_deleteDataFromDevice;
     }

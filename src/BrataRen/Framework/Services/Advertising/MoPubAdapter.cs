@@ -19,8 +19,6 @@ namespace BrataRen.Framework.Services.Advertising
         private readonly Dictionary<string, string> adUnitIds;
         private readonly string bannerUnitType;
         private readonly AdNetworkSdk sdk;
-        private IAnalyticsService analytics;
-        private BannerPosition bannerPosition = BannerPosition.Top;
         private bool bannerRequested, bannerLoading, bannerShown, rewardedVideoEnabled, adOnScreen;
         private readonly HashSet<string> loading = new HashSet<string>();
         private readonly Dictionary<AdEvent, List<Listener>> listeners = new Dictionary<AdEvent, List<Listener>>();
@@ -44,10 +42,7 @@ namespace BrataRen.Framework.Services.Advertising
             ResetListeners();
         }
 
-        public void RegisterProvider(IAnalyticsService provider)
-        {
-            analytics = provider;
-        }
+        public void RegisterProvider(IAnalyticsService provider) { }
 
         private string Id(string unitType)
         {
@@ -99,10 +94,7 @@ namespace BrataRen.Framework.Services.Advertising
             sdk.Hide("banner", Id(bannerUnitType), true);
         }
 
-        public void SetBannerPosition(BannerPosition bannerPosition)
-        {
-            this.bannerPosition = bannerPosition;
-        }
+        public void SetBannerPosition(BannerPosition bannerPosition) { }
         #endregion
 
         #region Interstitial

@@ -21,7 +21,6 @@ namespace BrataRen.Framework.Services.DataPolicy
     private readonly GDPRClientServiceConsts.DeleteDataFromDevice deleteDataFromDevice;
     private ConsentStatus status;
     private bool bootChecksComplete;
-    private float rollbackTimeScaleValue = 1.0f;
 
     public GDPRClientService(GDPRClientServiceConsts.DeleteDataFromDevice i_deleteDataFromDevice)
     {
@@ -31,11 +30,6 @@ namespace BrataRen.Framework.Services.DataPolicy
     public void Awake()
     {
       status = (ConsentStatus)persistenceService.GetInt(GDPRClientServiceConsts.PERSISTENCY__DATA_POLICY_CONSENT_STATUS, (int)ConsentStatus.NO_RESPONSE);
-      object rollback = Context.Context.GetInstance().GetData(GDPRClientServiceConsts.Context.NAME, GDPRClientServiceConsts.Context.KEY__ROLLBACK_TIME_SCALE_VALUE);
-      if (rollback != null)
-      {
-        rollbackTimeScaleValue = (float)rollback;
-      }
     }
 
     public void Start()
@@ -68,10 +62,7 @@ namespace BrataRen.Framework.Services.DataPolicy
       return true;
     }
 
-    public void OverrideRollbackTimeScaleValue(float i_rollbackValue)
-    {
-      rollbackTimeScaleValue = i_rollbackValue;
-    }
+    public void OverrideRollbackTimeScaleValue(float i_rollbackValue) { }
 
     public ConsentStatus GetConsentStatus()
     {

@@ -1,8 +1,4 @@
 namespace BrataRen.Framework.Services.Verification
 {
-    public class VerificationError
-    {
-        public VerificationErrorType type;
-        public string message;
-    }
+    public class VerificationError { }
 }
