@@ -16,8 +16,6 @@ namespace Entitas
 
         public Group(IMatcher matcher) { _matcher = matcher; }
 
-        public int count { get { return _entities.Count; } }
-
         internal void HandleEntitySilently(Entity entity)
         {
             if (_matcher.Matches(entity) && _entities.Add(entity)) _entitiesCache = null;

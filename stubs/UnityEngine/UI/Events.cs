@@ -2,7 +2,6 @@
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // Listeners live in a delegate field, which Instantiate does not copy (as Unity keeps runtime listeners off clones).
     public class UnityEvent
