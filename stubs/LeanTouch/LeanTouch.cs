@@ -13,7 +13,7 @@ namespace Lean
         // Live: true while an active raycast-target Graphic is under the finger.
         public bool IsOverGui => LeanTouch.RaycastGui(ScreenPosition).Count > 0;
 
-        public Ray GetRay(Camera camera = null) => (camera != null ? camera : Camera.main).ScreenPointToRay(ScreenPosition);
+        public Ray GetRay() => Camera.main.ScreenPointToRay(ScreenPosition);
     }
 
     public class LeanTouch : MonoBehaviour

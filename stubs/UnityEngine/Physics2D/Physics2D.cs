@@ -67,14 +67,14 @@ namespace UnityEngine
         }
 
         // A zero direction reports the collider under the origin; ties go to solid colliders before triggers.
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
             RaycastHit2D best = default(RaycastHit2D);
             Vector2 dir = direction.sqrMagnitude < 1e-12f ? Vector2.zero : direction.normalized;
             foreach (Item it in Items())
             {
                 float t;
-                if ((layerMask & (1 << it.c.gameObject.layer)) == 0 || !it.b.Ray(origin, dir, out t) || t > distance) continue;
+                if ((DefaultRaycastLayers & (1 << it.c.gameObject.layer)) == 0 || !it.b.Ray(origin, dir, out t)) continue;
                 if (best.collider == null || t < best.distance || t == best.distance && best.collider.isTrigger && !it.c.isTrigger)
                     best = new RaycastHit2D { collider = it.c, distance = t };
             }
