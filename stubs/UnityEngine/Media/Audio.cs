@@ -5,13 +5,10 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool mute { get; set; }
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public void Play() { }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
     }
 }

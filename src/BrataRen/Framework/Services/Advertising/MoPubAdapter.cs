@@ -13,7 +13,6 @@ namespace BrataRen.Framework.Services.Advertising
         private class Listener
         {
             public Action<AdEvent, AdEventData> callBack;
-            public bool singleFire;
         }
 
         private readonly Dictionary<string, string> adUnitIds;
@@ -190,7 +189,7 @@ namespace BrataRen.Framework.Services.Advertising
         public void AddListener(AdEvent eventType, Action<AdEvent, AdEventData> callBack, bool singleFire = false)
         {
             if (!listeners.ContainsKey(eventType)) listeners[eventType] = new List<Listener>();
-            listeners[eventType].Add(new Listener { callBack = callBack, singleFire = singleFire });
+            listeners[eventType].Add(new Listener { callBack = callBack });
         }
 
         public void RemoveListener(AdEvent eventType, Action<AdEvent, AdEventData> callBack)
@@ -207,10 +206,7 @@ namespace BrataRen.Framework.Services.Advertising
                 networkName = "MoPub",
                 networkData = error == null ? null : new Dictionary<string, object> { { "error", error } }
             };
-            foreach (var listener in list.ToArray()) {
-                if (listener.singleFire) list.Remove(listener);
-                listener.callBack(eventType, data);
-            }
+            foreach (var listener in list.ToArray()) listener.callBack(eventType, data);
         }
         #endregion
     }

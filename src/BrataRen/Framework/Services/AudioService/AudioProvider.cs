@@ -37,17 +37,7 @@ namespace BrataRen.Framework.Services.AudioService
                 return;
             }
             audioSource.pitch = pitch;
-            if (isLoop)
-            {
-                audioSource.clip = clip;
-                audioSource.volume = volume;
-                audioSource.loop = true;
-                audioSource.Play();
-            }
-            else
-            {
-                audioSource.PlayOneShot(clip, volume);
-            }
+            audioSource.PlayOneShot(clip, volume);
         }
 
         public bool IsMuted()
