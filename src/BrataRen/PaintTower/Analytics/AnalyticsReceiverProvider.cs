@@ -29,13 +29,6 @@ namespace BrataRen.PaintTower.Analytics
 
         public void Destroy()
         {
-            SimpleBus.UnSubscribeGameEvent(GameEvent.START_GAME, this.OnStartGame);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.END_GAME, this.OnEndGame);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.UI_ACTION, this.OnUIAction);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL, this.OnTutorial);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP, this.OnPowerup);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.REWARDED_VIDEO_ACTION, this.OnRewardedVideoAction);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.OFFER_ACTION, this.OnOfferAction);
         }
 
         /// <summary>

@@ -35,11 +35,7 @@ namespace BrataRen.Framework.Services.Advertising
 
         public void Start() { }
 
-        public void Destroy()
-        {
-            DestroyBanner();
-            ResetListeners();
-        }
+        public void Destroy() { }
 
         public void RegisterProvider(IAnalyticsService provider) { }
 

@@ -25,17 +25,11 @@ namespace BrataRen.Framework.Services.Analytics
 
     public object CreateServerRevenueEvent(string i_implementation, int i_amount, Dictionary<string, string> i_parameters = null)
     {
-      Dictionary<string, string> revenueEvent = new Dictionary<string, string>(i_parameters ?? new Dictionary<string, string>());
-      revenueEvent["implementation"] = i_implementation;
-      revenueEvent["amount"] = i_amount.ToString();
-      return revenueEvent;
+      return null;
     }
 
     public void TrackRevenue(int amount, Dictionary<string, string> parameters = null)
     {
-      Dictionary<string, string> data = new Dictionary<string, string>(parameters ?? new Dictionary<string, string>());
-      data["amount"] = amount.ToString();
-      AnalyticsBackend.Send(applicationId, "revenue", data);
     }
 
     public void TrackEvent(string eventName, Dictionary<string, string> eventData = null)

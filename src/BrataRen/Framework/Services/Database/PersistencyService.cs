@@ -36,7 +36,6 @@ namespace BrataRen.Framework.Services.Database
 
     public void Destroy()
     {
-      PersistData();
     }
 
     public void SetFloat(object key, float valueToSet, bool flush = false) { set(key, valueToSet, flush); }
