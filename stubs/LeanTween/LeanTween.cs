@@ -98,8 +98,6 @@ public static class LeanTween
     internal static float Ease(LeanTweenType type, float t)
     {
         string n = type.ToString();
-        if (type == LeanTweenType.easeSpring)
-            return (MathF.Sin(t * MathF.PI * (0.2f + 2.5f * t * t * t)) * MathF.Pow(1 - t, 2.2f) + t) * (1 + 1.2f * (1 - t));
         if (!n.StartsWith("easeIn") && !n.StartsWith("easeOut")) return t;
         bool inOut = n.StartsWith("easeInOut"), isIn = !inOut && n.StartsWith("easeIn");
         string f = n.Substring(inOut ? 9 : isIn ? 6 : 7);
@@ -113,25 +111,8 @@ public static class LeanTween
         {
             case "Quad": return x * x;
             case "Cubic": return x * x * x;
-            case "Quart": return x * x * x * x;
-            case "Quint": return x * x * x * x * x;
-            case "Sine": return 1 - MathF.Cos(x * MathF.PI / 2);
-            case "Expo": return x <= 0 ? 0 : MathF.Pow(2, 10 * x - 10);
-            case "Circ": return 1 - MathF.Sqrt(1 - x * x);
-            case "Back": return x * x * (2.70158f * x - 1.70158f);
-            case "Elastic": return x <= 0 || x >= 1 ? x : -MathF.Pow(2, 10 * x - 10) * MathF.Sin((10 * x - 10.75f) * 2 * MathF.PI / 3);
-            case "Bounce": return 1 - BounceOut(1 - x);
         }
         return x;
-    }
-
-    static float BounceOut(float x)
-    {
-        const float n = 7.5625f, d = 2.75f;
-        if (x < 1 / d) return n * x * x;
-        if (x < 2 / d) return n * (x -= 1.5f / d) * x + 0.75f;
-        if (x < 2.5f / d) return n * (x -= 2.25f / d) * x + 0.9375f;
-        return n * (x -= 2.625f / d) * x + 0.984375f;
     }
 }
 
