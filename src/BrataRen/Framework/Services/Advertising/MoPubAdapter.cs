@@ -154,7 +154,6 @@ namespace BrataRen.Framework.Services.Advertising
                 adOnScreen = false;
                 if (watched) Raise(AdEvent.REWARDED_REWARD_RECEIVED, id);
                 Raise(AdEvent.REWARDED_DISMISSED, id);
-                if (reloadAfterDismiss) PrepareRewardedVideo(adUnitId);
             });
             if (shown) adOnScreen = true;
             else Raise(AdEvent.REWARDED_FAILED, id, "NOT_READY");
