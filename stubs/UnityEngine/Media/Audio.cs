@@ -1,23 +1,14 @@
 // Stand-in for Unity's audio (headless): AudioSource and AudioClip store what is set; a one-shot prints the clip's name.
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool mute { get; set; }
-        public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
+        public void Play() { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { if (!mute) System.Console.WriteLine("[sound] " + clip.name); }
     }
 }

@@ -20,13 +20,9 @@ namespace UnityEngine
 
         MinMaxGradient startColor = Color.white;
         public MainModule main => new MainModule(this);
-        public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
 
-        public void Play(bool withChildren = true) => isPlaying = true;
-        public void Stop(bool withChildren = true) => isPlaying = false;
-        public void Clear(bool withChildren = true) => particleCount = 0;
         public void Emit(int count) => particleCount += count;
-        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep = true) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 }

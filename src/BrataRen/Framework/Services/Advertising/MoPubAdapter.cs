@@ -13,14 +13,11 @@ namespace BrataRen.Framework.Services.Advertising
         private class Listener
         {
             public Action<AdEvent, AdEventData> callBack;
-            public bool singleFire;
         }
 
         private readonly Dictionary<string, string> adUnitIds;
         private readonly string bannerUnitType;
         private readonly AdNetworkSdk sdk;
-        private IAnalyticsService analytics;
-        private BannerPosition bannerPosition = BannerPosition.Top;
         private bool bannerRequested, bannerLoading, bannerShown, rewardedVideoEnabled, adOnScreen;
         private readonly HashSet<string> loading = new HashSet<string>();
         private readonly Dictionary<AdEvent, List<Listener>> listeners = new Dictionary<AdEvent, List<Listener>>();
@@ -38,16 +35,9 @@ namespace BrataRen.Framework.Services.Advertising
 
         public void Start() { }
 
-        public void Destroy()
-        {
-            DestroyBanner();
-            ResetListeners();
-        }
+        public void Destroy() { }
 
-        public void RegisterProvider(IAnalyticsService provider)
-        {
-            analytics = provider;
-        }
+        public void RegisterProvider(IAnalyticsService provider) { }
 
         private string Id(string unitType)
         {
@@ -99,10 +89,7 @@ namespace BrataRen.Framework.Services.Advertising
             sdk.Hide("banner", Id(bannerUnitType), true);
         }
 
-        public void SetBannerPosition(BannerPosition bannerPosition)
-        {
-            this.bannerPosition = bannerPosition;
-        }
+        public void SetBannerPosition(BannerPosition bannerPosition) { }
         #endregion
 
         #region Interstitial
@@ -167,7 +154,6 @@ namespace BrataRen.Framework.Services.Advertising
                 adOnScreen = false;
                 if (watched) Raise(AdEvent.REWARDED_REWARD_RECEIVED, id);
                 Raise(AdEvent.REWARDED_DISMISSED, id);
-                if (reloadAfterDismiss) PrepareRewardedVideo(adUnitId);
             });
             if (shown) adOnScreen = true;
             else Raise(AdEvent.REWARDED_FAILED, id, "NOT_READY");
@@ -198,7 +184,7 @@ namespace BrataRen.Framework.Services.Advertising
         public void AddListener(AdEvent eventType, Action<AdEvent, AdEventData> callBack, bool singleFire = false)
         {
             if (!listeners.ContainsKey(eventType)) listeners[eventType] = new List<Listener>();
-            listeners[eventType].Add(new Listener { callBack = callBack, singleFire = singleFire });
+            listeners[eventType].Add(new Listener { callBack = callBack });
         }
 
         public void RemoveListener(AdEvent eventType, Action<AdEvent, AdEventData> callBack)
@@ -215,10 +201,7 @@ namespace BrataRen.Framework.Services.Advertising
                 networkName = "MoPub",
                 networkData = error == null ? null : new Dictionary<string, object> { { "error", error } }
             };
-            foreach (var listener in list.ToArray()) {
-                if (listener.singleFire) list.Remove(listener);
-                listener.callBack(eventType, data);
-            }
+            foreach (var listener in list.ToArray()) listener.callBack(eventType, data);
         }
         #endregion
     }
