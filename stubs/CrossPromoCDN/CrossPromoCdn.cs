@@ -8,13 +8,24 @@ using System.Threading.Tasks;
 
 public sealed class CrossPromoCdn : IDisposable
 {
-    private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+    private readonly TcpListener listener;
     private readonly string folder;
     public string Url { get; }
 
-    public CrossPromoCdn(string folder)
+    // Started on its own: dotnet run --project stubs/CrossPromoCDN [-- port]; serves files/ until Enter or the input ends.
+    public static void Main(string[] args)
+    {
+        using (var cdn = new CrossPromoCdn(Path.Combine(AppContext.BaseDirectory, "files"), args.Length > 0 ? int.Parse(args[0]) : 0))
+        {
+            Console.WriteLine("[cdn] serving " + cdn.Url + " (set CROSS_PROMO_SERVER_URL to it)");
+            Console.ReadLine();
+        }
+    }
+
+    public CrossPromoCdn(string folder, int port = 0)
     {
         this.folder = folder;
+        listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
         Task.Run(Serve);
