@@ -99,6 +99,9 @@ public static class Program
             if (buttons.Any()) text.Append(" buttons: " + string.Join(" ", buttons));
             text.AppendLine();
         }
+        var camera = Camera.main;
+        if (camera != null && camera.transform.position.y != 0)
+            text.AppendLine("[Camera] y: " + camera.transform.position.y.ToString("0.##", CultureInfo.InvariantCulture));
         return text.ToString().TrimEnd();
     }
 
