@@ -48,6 +48,16 @@ public sealed class Game : IDisposable
     public void Click(string path) => Do("click Canvas/" + path);
     public T Menu<T>() where T : Component => Scene.Canvas.GetComponentInChildren<T>(true);
 
+    // What the game and the stand-ins print while action runs.
+    public static string Output(Action action)
+    {
+        var old = Console.Out;
+        var text = new StringWriter();
+        Console.SetOut(text);
+        try { action(); } finally { Console.SetOut(old); }
+        return text.ToString();
+    }
+
     public void AcceptConsent() => Click("ConsentDialog/consentView/acceptButton");
 
     // Consent answered and the tutorial already done, as for a returning player.

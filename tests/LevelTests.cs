@@ -26,15 +26,6 @@ public class LevelTests
         return first.Restart();
     }
 
-    static string Output(Action action)
-    {
-        var old = Console.Out;
-        var text = new StringWriter();
-        Console.SetOut(text);
-        try { action(); } finally { Console.SetOut(old); }
-        return text.ToString();
-    }
-
     static Entity[] Pieces => Pool.GetGroup(GameMatcher.Piece).GetEntities().Where(e => e.hasView).ToArray();
 
     static string Shape(Entity piece) =>
@@ -112,7 +103,7 @@ public class LevelTests
             // The star line is placed where the next piece lands.
             var line = Main.Instance.GetLineGameObject().transform;
             line.position = new Vector3(line.position.x, 10 - GameServices.TowerDataManager.GetTowerHeight(), 0);
-            var sounds = Output(() =>
+            var sounds = Game.Output(() =>
             {
                 game.Draw(Game.Snake(GameServices.ScoreManager.PieceCount));
                 WaitUntil(game, () => Pool.level.starCount == star);
@@ -267,7 +258,7 @@ public class LevelTests
         Assert.Contains("[PausePopup] buttons: resume restart home", game.Screen);
         Assert.Equal(0, Time.timeScale);
         // Before the third game a restart reschedules the notifications instead of an interstitial.
-        var output = Output(() =>
+        var output = Game.Output(() =>
         {
             game.Click("PausePopup/restart");
             game.Wait(1);
@@ -310,7 +301,7 @@ public class LevelTests
         Assert.True(GameServices.Audio.IsMuted());
         game.Click("SettingsMenu/privacySettings");
         Assert.Contains("[ConsentDialog] privacyView", game.Screen);
-        Assert.Contains("[billing] purchases asked", Output(() => game.Click("SettingsMenu/restorePurchases")));
+        Assert.Contains("[billing] purchases asked", Game.Output(() => game.Click("SettingsMenu/restorePurchases")));
         game.Click("SettingsMenu/close");
         Assert.StartsWith("[MainMenu]", game.Screen);
 

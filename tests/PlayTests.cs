@@ -28,15 +28,6 @@ public class PlayTests
         return Enumerable.Range(0, root.childCount).Select(root.GetChild).Where(t => t.gameObject.activeSelf && t.childCount > 0).ToArray();
     }
 
-    static string Output(Action action)
-    {
-        var old = Console.Out;
-        var text = new StringWriter();
-        Console.SetOut(text);
-        try { action(); } finally { Console.SetOut(old); }
-        return text.ToString();
-    }
-
     // n cells column by column through the four left columns, so each piece hangs up to 3 rows below the last.
     static (int x, int y)[] Columns(int n) =>
         Enumerable.Range(0, n).Select(i => (i / 3, i / 3 % 2 == 0 ? i % 3 : 2 - i % 3)).ToArray();
@@ -155,13 +146,13 @@ public class PlayTests
         {
             int n = Count, score = GameServices.ScoreManager.Score;
             float height = Height;
-            var sounds = Output(() => game.Draw(Columns(n)));
+            var sounds = Game.Output(() => game.Draw(Columns(n)));
             var piece = Pieces().Last();
             Assert.Equal((i + 1, n), (Pieces().Length, piece.childCount));
             Assert.Equal(PieceColorUtil.GetPieceColor(i), piece.GetChild(0).GetComponent<SpriteRenderer>().color);
             Assert.Equal(RigidbodyType2D.Dynamic, piece.GetComponent<Rigidbody2D>().bodyType);
             Assert.InRange(Count, 1, 10);
-            sounds += Output(() => game.Wait(2));
+            sounds += Game.Output(() => game.Wait(2));
             Assert.Contains("[sound] BLOCK_HIT_", sounds);
             Assert.Equal(height + Math.Min(n, 3), Height, 2);
             Assert.Equal(10.5f - Height, Enumerable.Range(0, n).Min(k => piece.GetChild(k).GetComponent<Collider2D>().bounds.min.y), 2);
@@ -175,7 +166,7 @@ public class PlayTests
     public void PassingTheLineRewardsAndASecondChanceRestoresTheTowerOnce()
     {
         using var game = Playing(videoReady: true);
-        var sounds = Output(() => PlayUntil(game, () => LineY < -2));
+        var sounds = Game.Output(() => PlayUntil(game, () => LineY < -2));
         Assert.Contains("[sound] LINE_PASSED_1", sounds);
         Assert.Equal(-11.9f, LineY, 3);
         game.Wait(1);
@@ -194,7 +185,7 @@ public class PlayTests
         Assert.Equal((snapshot.cameraPositionY, snapshot.linePositionY, snapshot.pieces.Count), (CameraY, LineY, Pieces().Length));
         Assert.Equal(snapshot.pieces.Keys, GameServices.TowerDataManager.GetPieces().Keys);
 
-        sounds = Output(() => PlayUntil(game, () => game.Screen.Contains("[MainMenu]")));
+        sounds = Game.Output(() => PlayUntil(game, () => game.Screen.Contains("[MainMenu]")));
         Assert.Contains("[sound] GAME_OVER", sounds);
         Assert.DoesNotContain("RewardPopup", game.Screen);
         Assert.Equal(new[] { "endgame" }, Events("endgame"));
@@ -214,7 +205,7 @@ public class PlayTests
         {
             if (i > 0) game.Click("MainMenu/play");
             game.Click("InGameMenu/hud/pause");
-            var output = Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
+            var output = Game.Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
             Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
             if (i < 2) Assert.Contains("[OS notifications] schedule", output);
         }

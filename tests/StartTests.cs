@@ -11,15 +11,6 @@ using Xunit;
 // Boot, saving, the back button, transitions, scores and HUD, theme, tutorial, sounds and floating texts.
 public class StartTests
 {
-    static string Output(Action action)
-    {
-        var old = Console.Out;
-        var text = new StringWriter();
-        Console.SetOut(text);
-        try { action(); } finally { Console.SetOut(old); }
-        return text.ToString();
-    }
-
     static string Saved(Game game) => File.ReadAllText(Path.Combine(game.DataPath, "persistency.json"));
 
     [Fact]
@@ -129,7 +120,7 @@ public class StartTests
         game.Wait(1);
         game.Menu<MenuManager>().Present<RewardPopup>();
         game.Wait(0.5f);
-        var sounds = Output(() => game.Do("key escape"));
+        var sounds = Game.Output(() => game.Do("key escape"));
         Assert.Contains("[sound] GAME_OVER", sounds);
         Assert.Contains("[MainMenu]", game.Screen);
         Assert.DoesNotContain("RewardPopup", game.Screen);
@@ -253,12 +244,12 @@ public class StartTests
     {
         using var game = new Game();
         game.ReturningPlayer();
-        Assert.Contains("[sound] UI_TAP", Output(() => game.Click("MainMenu/settings")));
-        Assert.DoesNotContain("[sound]", Output(() => game.Click("SettingsMenu/sound")));
+        Assert.Contains("[sound] UI_TAP", Game.Output(() => game.Click("MainMenu/settings")));
+        Assert.DoesNotContain("[sound]", Game.Output(() => game.Click("SettingsMenu/sound")));
         Assert.True(GameServices.Audio.IsMuted());
 
         using var again = game.Restart();
         Assert.True(GameServices.Audio.IsMuted());
-        Assert.DoesNotContain("[sound]", Output(() => again.Click("MainMenu/play")));
+        Assert.DoesNotContain("[sound]", Game.Output(() => again.Click("MainMenu/play")));
     }
 }
