@@ -211,4 +211,43 @@ public class PlayTests
         }
         Assert.Equal(new[] { "backtomenu", "backtomenu", "backtomenu" }, Events("endgame"));
     }
+    [Fact]
+    public void AGameEndingAsALandingScrollsLeavesTheNextGameAtTheTop()
+    {
+        using var game = Playing();
+        // The frame a landing schedules the camera's scroll, a piece rising past the top ends the game (its own rule's call).
+        bool ended = false;
+        GameServices.AnimationManager.OnAnimationStateChanged += running =>
+        {
+            if (running && !ended && Pool.GetEntities().Any(e => e.hasInputPiece && e.inputPiece.isPlaced)) { ended = true; Pool.ReplaceGameOver(false); }
+        };
+        for (int i = 0; i < 10 && !ended; i++) { game.Draw(Columns(Count)); game.Wait(1.5f); }
+        Assert.True(ended);
+        game.Wait(1);
+        Assert.StartsWith("[MainMenu]", game.Screen);
+        Assert.Empty(HeadlessHost.Exceptions);
+        using var again = game.Restart();
+        again.Click("MainMenu/play");
+        again.Wait(1);
+        Assert.Equal(0, CameraY);
+    }
+
+    [Fact]
+    public void TheSecondChanceGivesBackTheLinesPowerupsOnTheHud()
+    {
+        using var game = Playing(videoReady: true);
+        // Down to where the next short piece goes up the empty right column, then both power-ups are used.
+        PlayUntil(game, () => LineY < -2 && CameraY < -9 && Count <= 3);
+        game.Click("InGameMenu/hud/freeze");
+        game.Click("InGameMenu/hud/hammer");
+        var tile = Pieces().Last().GetChild(0).position;
+        game.Do(FormattableString.Invariant($"touch {tile.x},{tile.y}"));
+        game.Wait(1.5f);
+        Assert.Contains("hammerCount: 0 | freezeCount: 0", game.Screen);
+        PlayUntil(game, () => game.Screen.Contains("[RewardPopup]"));
+        game.Click("RewardPopup/watchVideo");
+        game.Wait(3);
+        Assert.Contains("hammerCount: 1 | freezeCount: 1", game.Screen);
+        Assert.Contains("buttons: hud/pause hud/hammer hud/freeze", game.Screen);
+    }
 }

@@ -245,6 +245,8 @@ namespace Entitas
 
         public void RemoveTheme() { DestroyEntity(GetSingleEntity(GameComponentIds.Theme)); }
 
+        public bool hasTowerHeight { get { return GetSingleEntity(GameComponentIds.TowerHeight) != null; } }
+
         public TowerHeightComponent towerHeight { get { return (TowerHeightComponent)GetSingleEntity(GameComponentIds.TowerHeight).GetComponent(GameComponentIds.TowerHeight); } }
 
         public Entity ReplaceTowerHeight(float newHeight)

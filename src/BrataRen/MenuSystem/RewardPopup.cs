@@ -54,6 +54,7 @@ namespace BrataRen.MenuSystem
             Pool pool = Pools.sharedInstance.game;
             GameServices.TowerDataManager.RestoreRewardTowerData();
             GameServices.PowerupManager.SetPowerupsToRewardTowerPowerups();
+            SimpleBus.PublishGameEvent(GameEvent.POWERUP_UPDATED, null);
             GameServices.AnimationManager.SetAnimationRunningState(false);
             pool.isReward = true;
             if (pool.hasGameOver)

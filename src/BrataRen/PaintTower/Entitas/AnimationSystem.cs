@@ -41,6 +41,9 @@ namespace BrataRen.PaintTower.Entitas{
                         GameServices.AnimationManager.SetAnimationDuration(animationDuration);
                         // The 0.1 s delay lets the placed piece settle before things start moving.
                         Util.DelayedCall(0.1f, () => {
+                            // A game that ended within the delay is torn down (its pool reset): its
+                            // camera and tower data are not touched any more.
+                            if (!pool.hasTowerHeight) return;
                             Vector3 lerpPosCamera = new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y - heightDiff, Camera.main.transform.position.z);
                             SceneAttachment.AttachCoroutine(LerpPosition(Camera.main.transform, animationDuration, lerpPosCamera));
                             GameServices.TowerDataManager.SetCameraPosition(lerpPosCamera);
