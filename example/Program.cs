@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Help = "lines: click <path> | touch x,y x,y ... | key escape | wait <seconds> | pause | resume | quit";
+    const string Help = "lines: click <path> [n] | touch x,y x,y ... | key escape | wait <seconds> | pause | resume | quit";
 
     public static int Main()
     {
@@ -37,8 +37,9 @@ public static class Program
         switch (words[0])
         {
             case "click":
-                var target = GameObject.Find(words.Length > 1 ? words[1] : "");
-                if (target == null) throw new ArgumentException("no active object at " + (words.Length > 1 ? words[1] : "?"));
+                // The n-th (from 1) of the active objects at the path, as where a list repeats one name.
+                var target = FindAll(words.Length > 1 ? words[1] : "").ElementAtOrDefault(words.Length > 2 ? int.Parse(words[2]) - 1 : 0);
+                if (target == null) throw new ArgumentException("no active object at " + string.Join(" ", words.Skip(1)));
                 HeadlessHost.Click(target);
                 break;
             case "touch":
@@ -74,6 +75,15 @@ public static class Program
         lastTouch = DateTime.Now;
     }
 
+    static GameObject[] FindAll(string path)
+    {
+        var names = path.Split('/');
+        var found = new[] { GameObject.Find(names[0]) }.Where(g => g != null);
+        foreach (var name in names.Skip(1))
+            found = found.SelectMany(g => Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i).gameObject).Where(c => c.name == name && c.activeInHierarchy)).ToArray();
+        return found.ToArray();
+    }
+
     static Vector2 Point(string text)
     {
         var xy = text.Split(',');
@@ -81,7 +91,8 @@ public static class Program
         return new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
     }
 
-    // The screens shown (active children of the canvas) with their active texts and buttons.
+    // The screens shown (active children of the canvas) with their active texts, filled images (their fill) and
+    // buttons (one that takes no click marked "(off)", e.g. a locked level); a run of equal entries is counted once.
     public static string Screen()
     {
         var text = new StringBuilder();
@@ -89,20 +100,31 @@ public static class Program
         {
             var screen = Scene.Canvas.transform.GetChild(i);
             if (!screen.gameObject.activeInHierarchy) continue;
-            var texts = screen.GetComponentsInChildren<TMPro.TMP_Text>()
-                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => Path(t.transform, screen) + ": " + t.text.Replace("\n", " "));
-            var buttons = screen.GetComponentsInChildren<UnityEngine.UI.Button>()
-                .Where(b => b.interactable).Select(b => Path(b.transform, screen));
-            if (!texts.Any() && !buttons.Any()) continue;
+            var texts = Runs(screen.GetComponentsInChildren<Component>().Select(c =>
+                c is TMPro.TMP_Text t && !string.IsNullOrEmpty(t.text) ? Path(t.transform, screen) + ": " + t.text.Replace("\n", " ")
+                : c is UnityEngine.UI.Image i && i.type == UnityEngine.UI.Image.Type.Filled ? Path(i.transform, screen) + ": fill " + i.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)
+                : null).Where(t => t != null), " | ");
+            var buttons = Runs(screen.GetComponentsInChildren<UnityEngine.UI.Button>()
+                .Select(b => Path(b.transform, screen) + (b.interactable ? "" : "(off)")), " ");
+            if (texts.Length == 0 && buttons.Length == 0) continue;
             text.Append("[" + screen.name + "]");
-            if (texts.Any()) text.Append(" " + string.Join(" | ", texts));
-            if (buttons.Any()) text.Append(" buttons: " + string.Join(" ", buttons));
+            if (texts.Length > 0) text.Append(" " + texts);
+            if (buttons.Length > 0) text.Append(" buttons: " + buttons);
             text.AppendLine();
         }
         var camera = Camera.main;
         if (camera != null && camera.transform.position.y != 0)
             text.AppendLine("[Camera] y: " + camera.transform.position.y.ToString("0.##", CultureInfo.InvariantCulture));
         return text.ToString().TrimEnd();
+    }
+
+    static string Runs(System.Collections.Generic.IEnumerable<string> items, string separator)
+    {
+        var runs = new System.Collections.Generic.List<(string item, int count)>();
+        foreach (var item in items)
+            if (runs.Count > 0 && runs[^1].item == item) runs[^1] = (item, runs[^1].count + 1);
+            else runs.Add((item, 1));
+        return string.Join(separator, runs.Select(r => r.count > 1 ? r.item + " x" + r.count : r.item));
     }
 
     static string Path(Transform t, Transform top) => t == top ? "" : t.parent == top ? t.name : Path(t.parent, top) + "/" + t.name;

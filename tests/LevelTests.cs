@@ -86,7 +86,7 @@ public class LevelTests
 
         game.Click("LevelsMenu/content/LevelButton/levelButton");
         game.Wait(1);
-        Assert.Contains("[LevelInGameMenu] pieceCount: " + GameServices.ScoreManager.PieceCount + " | level: 1", game.Screen);
+        Assert.Contains("[LevelInGameMenu] starProgress: fill 0 | pieceCount: " + GameServices.ScoreManager.PieceCount + " | level: 1", game.Screen);
         var line = Main.Instance.GetLineGameObject();
         Assert.Same(line.GetComponent<LineController>().starLineSprite, line.GetComponent<SpriteRenderer>().sprite);
         Assert.Empty(Pieces);

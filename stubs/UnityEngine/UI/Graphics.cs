@@ -69,6 +69,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         float fill = 1;
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Type type { get; set; }
         public Sprite sprite { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
         public void SetNativeSize() { if (sprite != null && sprite.rect.width > 0) rectTransform.sizeDelta = sprite.rect.size; }
