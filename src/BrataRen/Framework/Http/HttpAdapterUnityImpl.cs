@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -11,7 +9,7 @@ using BrataRen.Framework.CoroutineController;
 namespace BrataRen.Framework.Http
 {
   /// <summary>
-  /// GET over http(s) or file:// on a background task; the handler runs on the main thread from
+  /// GET over http(s) on a background task; the handler runs on the main thread from
   /// a coroutine. Any other address fails at once with InvalidUrl.
   /// </summary>
   public class HttpAdapterUnityImpl : IHttpAdapter
@@ -29,17 +27,17 @@ namespace BrataRen.Framework.Http
 
     public void Get(string i_url, HttpResponseHandler i_handler, bool i_binary, bool i_withHeaders)
     {
-      if (i_url == null || !(i_url.StartsWith("http://") || i_url.StartsWith("https://") || i_url.StartsWith("file://")))
+      if (i_url == null || !(i_url.StartsWith("http://") || i_url.StartsWith("https://")))
       {
         i_handler(null, HttpError.InvalidUrl, null, null, null);
         return;
       }
-      coroutineController.StartCoroutine(get(i_url, i_handler, i_binary, i_withHeaders));
+      coroutineController.StartCoroutine(get(i_url, i_handler, i_binary));
     }
 
-    private IEnumerator get(string i_url, HttpResponseHandler i_handler, bool i_binary, bool i_withHeaders)
+    private IEnumerator get(string i_url, HttpResponseHandler i_handler, bool i_binary)
     {
-      Task<Response> task = fetch(i_url, i_withHeaders);
+      Task<Response> task = fetch(i_url);
       while (!task.IsCompleted)
       {
         yield return null;
@@ -48,24 +46,19 @@ namespace BrataRen.Framework.Http
       if (response.error != HttpError.None)
       {
         string payload = response.body != null && response.body.Length > 0 ? Encoding.UTF8.GetString(response.body) : null;
-        i_handler(null, response.error, null, payload, response.headers);
+        i_handler(null, response.error, null, payload, null);
       }
       else
       {
-        i_handler(i_binary ? null : Encoding.UTF8.GetString(response.body), HttpError.None, response.body, null, response.headers);
+        i_handler(i_binary ? null : Encoding.UTF8.GetString(response.body), HttpError.None, response.body, null, null);
       }
     }
 
-    private async Task<Response> fetch(string i_url, bool i_withHeaders)
+    private async Task<Response> fetch(string i_url)
     {
       Response response = new Response();
       try
       {
-        if (i_url.StartsWith("file://"))
-        {
-          response.body = await File.ReadAllBytesAsync(new Uri(i_url).LocalPath);
-          return response;
-        }
         using (CancellationTokenSource cancel = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
         using (HttpResponseMessage message = await client.GetAsync(i_url, cancel.Token))
         {
@@ -73,14 +66,6 @@ namespace BrataRen.Framework.Http
           if (!message.IsSuccessStatusCode)
           {
             response.error = HttpError.ServerError;
-          }
-          if (i_withHeaders)
-          {
-            response.headers = new Dictionary<string, string>();
-            foreach (KeyValuePair<string, IEnumerable<string>> header in message.Headers)
-            {
-              response.headers[header.Key] = string.Join(",", header.Value);
-            }
           }
         }
       }
@@ -99,7 +84,6 @@ namespace BrataRen.Framework.Http
     {
       public HttpError error;
       public byte[] body;
-      public Dictionary<string, string> headers;
     }
   }
 }
