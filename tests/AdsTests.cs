@@ -9,16 +9,6 @@ using Xunit;
 // Ads, cross-promo, analytics and retention notifications.
 public class AdsTests
 {
-    // What the game and its stand-ins print, from here on.
-    sealed class Output : IDisposable
-    {
-        readonly StringWriter log = new StringWriter();
-        readonly TextWriter old = Console.Out;
-        public Output() => Console.SetOut(TextWriter.Synchronized(log));
-        public string Take() { var text = log.ToString(); log.GetStringBuilder().Clear(); return text; }
-        public void Dispose() => Console.SetOut(old);
-    }
-
     static void PlayAndLeave(Game game)
     {
         game.Click("MainMenu/play");
@@ -29,13 +19,14 @@ public class AdsTests
 
     static bool Shown(string path) => GameObject.Find("Canvas/" + path) != null;
 
-    // Lets game time pass until something that takes wall-clock time (HTTP) is done.
-    static void Until(Game game, Func<bool> done)
+    // Lets game time pass until something that takes wall-clock time (HTTP) is done; done sees what was printed meanwhile.
+    static void Until(Game game, Func<string, bool> done)
     {
-        for (var end = DateTime.Now.AddSeconds(10); !done(); System.Threading.Thread.Sleep(10))
+        var text = "";
+        for (var end = DateTime.Now.AddSeconds(10); !done(text); System.Threading.Thread.Sleep(10))
         {
             Assert.True(DateTime.Now < end);
-            game.Wait(0.05f);
+            text += Game.Output(() => game.Wait(0.05f));
         }
     }
 
@@ -44,44 +35,34 @@ public class AdsTests
     [Fact]
     public void HudAsksForABannerAndTheHouseBannerFillsInUntilOneShows()
     {
-        using var output = new Output();
         using var game = new Game();
         game.ReturningPlayer();
         AdNetworkSdk.NoFill = true;
-        game.Click("MainMenu/play");
-        Assert.Contains("[ads] banner requested", output.Take());
+        Assert.Contains("[ads] banner requested", Game.Output(() => game.Click("MainMenu/play")));
         Assert.True(Shown("CrossPromo/banner"));
-        game.Click("CrossPromo/banner/download");
-        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/(u35wx6|wv8emg)\?campaign=painttower_to_\w+_Android&adgroup=Banner", output.Take());
+        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/(u35wx6|wv8emg)\?campaign=painttower_to_\w+_Android&adgroup=Banner",
+            Game.Output(() => game.Click("CrossPromo/banner/download")));
         Assert.True(Shown("CrossPromo/banner"));
 
         AdNetworkSdk.NoFill = false;
-        game.Wait(14);
-        Assert.DoesNotContain("[ads] banner requested", output.Take());
-        game.Wait(1.5f);
-        Assert.Contains("[ads] banner shown", output.Take());
+        Assert.DoesNotContain("[ads] banner requested", Game.Output(() => game.Wait(14)));
+        Assert.Contains("[ads] banner shown", Game.Output(() => game.Wait(1.5f)));
         Assert.False(Shown("CrossPromo/banner"));
     }
 
     [Fact]
     public void VideosPreloadOnlyOnceConsentIsAnsweredAndRetryAfterNoFill()
     {
-        using var output = new Output();
         using var game = new Game();
         AdNetworkSdk.NoFill = true;
         GameServices.TutorialManager.SetTutorialDone();
-        output.Take();
-        game.Click("MainMenu/play");
-        Assert.DoesNotContain("[ads] ", output.Take());
+        Assert.DoesNotContain("[ads] ", Game.Output(() => game.Click("MainMenu/play")));
         Assert.False(Shown("CrossPromo/banner"));
 
-        game.Click("ConsentDialog/consentView/denyButton");
-        Assert.Contains("[ads] rewarded video requested", output.Take());
-        game.Wait(14);
-        Assert.DoesNotContain("[ads] rewarded video requested", output.Take());
+        Assert.Contains("[ads] rewarded video requested", Game.Output(() => game.Click("ConsentDialog/consentView/denyButton")));
+        Assert.DoesNotContain("[ads] rewarded video requested", Game.Output(() => game.Wait(14)));
         AdNetworkSdk.NoFill = false;
-        game.Wait(2);
-        var text = output.Take();
+        var text = Game.Output(() => game.Wait(2));
         Assert.Contains("[ads] rewarded video requested", text);
         Assert.Contains("[ads] rewarded video loaded", text);
     }
@@ -89,15 +70,11 @@ public class AdsTests
     [Fact]
     public void InterstitialFromTheThirdGameThenAfterThreeMoreGames()
     {
-        using var output = new Output();
         using var game = new Game();
         game.ReturningPlayer();
         var shown = new List<int>();
         for (int i = 0; i < 6; i++)
-        {
-            PlayAndLeave(game);
-            if (output.Take().Contains("[ads] interstitial shown")) shown.Add(i);
-        }
+            if (Game.Output(() => PlayAndLeave(game)).Contains("[ads] interstitial shown")) shown.Add(i);
         Assert.Equal(new[] { 2, 5 }, shown);
         Assert.Equal(Enumerable.Range(0, 6).Select(i => i.ToString()),
             AnalyticsBackend.Events.Where(e => e.name == "endgame").Select(e => e.data["gameindex"]));
@@ -106,21 +83,23 @@ public class AdsTests
     [Fact]
     public void RestartFromGame57ShowsNoInterstitialUntilTheAppIsRated()
     {
-        using var output = new Output();
         using var game = new Game();
         game.ReturningPlayer();
         GameServices.DB.SetInt("gameindex", 56);
         game.Click("MainMenu/play");
         game.Wait(1);
         game.Click("InGameMenu/hud/pause");
-        game.Click("PausePopup/restart");
-        game.Wait(1);
-        Assert.DoesNotContain("[ads] interstitial shown", output.Take());
-        BrataRen.PaintTower.Main.Instance.SetAppRated();
-        game.Click("InGameMenu/hud/pause");
-        game.Click("PausePopup/restart");
-        game.Wait(1);
-        Assert.Contains("[ads] interstitial shown", output.Take());
+        Assert.DoesNotContain("[ads] interstitial shown", Game.Output(() => { game.Click("PausePopup/restart"); game.Wait(1); }));
+
+        // Leaving the game would show an interstitial itself, so the app is started again to reach Settings.
+        using var again = game.Restart();
+        again.Click("MainMenu/settings");
+        again.Click("SettingsMenu/rate");
+        again.Click("SettingsMenu/close");
+        again.Click("MainMenu/play");
+        again.Wait(1);
+        again.Click("InGameMenu/hud/pause");
+        Assert.Contains("[ads] interstitial shown", Game.Output(() => { again.Click("PausePopup/restart"); again.Wait(1); }));
     }
 
     [Fact]
@@ -166,18 +145,18 @@ public class AdsTests
         Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", cdn.Url);
         try
         {
-            using var output = new Output();
-            using var game = new Game(true, data);
-            game.ReturningPlayer();
-            Until(game, () => output.Take().Contains("Get CrossPromo Config API call returned SUCCESS"));
+            // Booted here so that what the start prints counts too.
+            using var game = new Game(false, data);
+            var booted = Game.Output(() => { Scene.Load(); game.Wait(1); game.ReturningPlayer(); });
+            Until(game, text => (booted + text).Contains("Get CrossPromo Config API call returned SUCCESS"));
             AdNetworkSdk.NoFill = true;
             game.Click("MainMenu/play");
             Assert.False(File.Exists(stale));
             var banner = Path.Combine(data, "CP_k2p9q1_c7f002_towerpromo_phone_banner.png");
-            Until(game, () => File.Exists(banner) && File.Exists(Path.Combine(data, "CP_k2p9q1_c7f001_towerpromo_interstitial.png")));
+            Until(game, _ => File.Exists(banner) && File.Exists(Path.Combine(data, "CP_k2p9q1_c7f001_towerpromo_interstitial.png")));
             game.Wait(15);
-            game.Click("CrossPromo/banner/download");
-            Assert.Contains("Application.OpenURL: https://app.adjust.com/k2p9q1?campaign=tower_to_blockmerge_Android&adgroup=Banner&creative=c7f002", output.Take());
+            Assert.Contains("Application.OpenURL: https://app.adjust.com/k2p9q1?campaign=tower_to_blockmerge_Android&adgroup=Banner&creative=c7f002",
+                Game.Output(() => game.Click("CrossPromo/banner/download")));
         }
         finally { Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", null); }
     }
@@ -185,15 +164,14 @@ public class AdsTests
     [Fact]
     public void CrossPromoInterstitialAndMenuItemShowOpenTheStoreAndHide()
     {
-        using var output = new Output();
         using var game = new Game();
         game.ReturningPlayer();
         var crossPromo = GameServices.CrossPromo;
         Assert.True(crossPromo.ShowInterstitialCrossPromo());
         Assert.Contains("[CrossPromo] buttons: interstitial/close interstitial/download", game.Screen);
         Assert.False(crossPromo.ShowInterstitialCrossPromo());
-        game.Click("CrossPromo/interstitial/download");
-        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/\w+\?campaign=\w+&adgroup=Interstitial&creative=\w+", output.Take());
+        Assert.Matches(@"Application.OpenURL: https://app.adjust.com/\w+\?campaign=\w+&adgroup=Interstitial&creative=\w+",
+            Game.Output(() => game.Click("CrossPromo/interstitial/download")));
         Assert.False(Shown("CrossPromo/interstitial"));
 
         Assert.True(crossPromo.ShowMenuItemCrossPromo());

@@ -296,8 +296,8 @@ public class LevelTests
     public void SettingsToggleSoundKeptOnTheNextStartAndOpenPrivacyAndRestore()
     {
         using var game = Returning();
-        game.Click("MainMenu/settings");
-        game.Click("SettingsMenu/sound");
+        Assert.Contains("[sound] UI_TAP", Game.Output(() => game.Click("MainMenu/settings")));
+        Assert.DoesNotContain("[sound]", Game.Output(() => game.Click("SettingsMenu/sound")));
         Assert.True(GameServices.Audio.IsMuted());
         game.Click("SettingsMenu/privacySettings");
         Assert.Contains("[ConsentDialog] privacyView", game.Screen);

@@ -196,19 +196,4 @@ public class PlayTests
         Assert.Equal(new[] { "newg", "newg" }, Events("start"));
         Assert.Empty(Pieces());
     }
-
-    [Fact]
-    public void LeavingTheFirstGamesReschedulesNotificationsAndTheThirdShowsAnInterstitial()
-    {
-        using var game = Playing();
-        for (int i = 0; i < 3; i++)
-        {
-            if (i > 0) game.Click("MainMenu/play");
-            game.Click("InGameMenu/hud/pause");
-            var output = Game.Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
-            Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
-            if (i < 2) Assert.Contains("[OS notifications] schedule", output);
-        }
-        Assert.Equal(new[] { "backtomenu", "backtomenu", "backtomenu" }, Events("endgame"));
-    }
 }

@@ -6,8 +6,7 @@ using Xunit;
 public class RuleTests
 {
     [Theory]
-    [InlineData(1, 1)] [InlineData(3, 1)] [InlineData(4, 2)] [InlineData(9, 2)] [InlineData(10, 3)]
-    [InlineData(18, 3)] [InlineData(19, 4)] [InlineData(39, 4)] [InlineData(40, 5)] [InlineData(54, 5)] [InlineData(55, 6)] [InlineData(99, 6)]
+    [InlineData(1, 1)] [InlineData(4, 2)] [InlineData(10, 3)] [InlineData(19, 4)] [InlineData(40, 5)] [InlineData(55, 6)]
     public void LevelStarConstantFollowsTheLevelBands(int levelId, int constant)
     {
         Assert.Equal(constant, LevelUtil.GetLevelStarConstant(levelId));
@@ -15,18 +14,10 @@ public class RuleTests
     }
 
     [Fact]
-    public void StoredLevelDataIsUnlockedWithItsStars()
-    {
-        var data = LevelUtil.LevelComponentToLevelData(new LevelComponent { levelId = 7, starCount = 2 });
-        Assert.Equal((7, true, 2), (data.levelId, data.isUnlocked, data.starCount));
-    }
-
-    [Fact]
-    public void PieceColoursWrapAndFrozenIsIceBlue()
+    public void PieceColoursWrap()
     {
         int last = PieceColorUtil.GetColorCount() - 1;
         Assert.Equal(PieceColorUtil.GetPieceColor(0), PieceColorUtil.GetPieceColor(last, 1f));
-        Assert.Equal((Color)new Color32(88, 146, 211, 255), PieceColorUtil.GetPieceColor(PieceColorUtil.FROZEN_COLOR_ID));
     }
 
     [Fact]

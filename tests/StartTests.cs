@@ -238,18 +238,4 @@ public class StartTests
         again.Do("pause");
         Assert.Equal(6, LocalNotifications.Pending.Count);
     }
-
-    [Fact]
-    public void EffectsSoundUnlessMuted()
-    {
-        using var game = new Game();
-        game.ReturningPlayer();
-        Assert.Contains("[sound] UI_TAP", Game.Output(() => game.Click("MainMenu/settings")));
-        Assert.DoesNotContain("[sound]", Game.Output(() => game.Click("SettingsMenu/sound")));
-        Assert.True(GameServices.Audio.IsMuted());
-
-        using var again = game.Restart();
-        Assert.True(GameServices.Audio.IsMuted());
-        Assert.DoesNotContain("[sound]", Game.Output(() => again.Click("MainMenu/play")));
-    }
 }
