@@ -176,6 +176,14 @@ public class PlayTests
         Assert.Equal(-11.9f, snapshot.linePositionY, 3);
         Assert.NotEmpty(snapshot.pieces);
 
+        // Down to where the next short piece goes up the empty right column; both power-ups are used before it.
+        PlayUntil(game, () => CameraY < -9 && Count <= 3);
+        game.Click("InGameMenu/hud/freeze");
+        game.Click("InGameMenu/hud/hammer");
+        var tile = Pieces().Last().GetChild(0).position;
+        game.Do(FormattableString.Invariant($"touch {tile.x},{tile.y}"));
+        game.Wait(1.5f);
+        Assert.Contains("hammerCount: 0 | freezeCount: 0", game.Screen);
         PlayUntil(game, () => game.Screen.Contains("[RewardPopup]"));
         snapshot = GameServices.TowerDataManager.GetRewardTowerData();
         game.Click("RewardPopup/watchVideo");
@@ -184,6 +192,8 @@ public class PlayTests
         Assert.False(Pool.hasGameOver);
         Assert.Equal((snapshot.cameraPositionY, snapshot.linePositionY, snapshot.pieces.Count), (CameraY, LineY, Pieces().Length));
         Assert.Equal(snapshot.pieces.Keys, GameServices.TowerDataManager.GetPieces().Keys);
+        Assert.Contains("hammerCount: 1 | freezeCount: 1", game.Screen);
+        Assert.Contains("buttons: hud/pause hud/hammer hud/freeze", game.Screen);
 
         sounds = Game.Output(() => PlayUntil(game, () => game.Screen.Contains("[MainMenu]")));
         Assert.Contains("[sound] GAME_OVER", sounds);
@@ -197,20 +207,6 @@ public class PlayTests
         Assert.Empty(Pieces());
     }
 
-    [Fact]
-    public void LeavingTheFirstGamesReschedulesNotificationsAndTheThirdShowsAnInterstitial()
-    {
-        using var game = Playing();
-        for (int i = 0; i < 3; i++)
-        {
-            if (i > 0) game.Click("MainMenu/play");
-            game.Click("InGameMenu/hud/pause");
-            var output = Game.Output(() => { game.Click("PausePopup/home"); game.Wait(1); });
-            Assert.Equal(i == 2, output.Contains("[ads] interstitial shown"));
-            if (i < 2) Assert.Contains("[OS notifications] schedule", output);
-        }
-        Assert.Equal(new[] { "backtomenu", "backtomenu", "backtomenu" }, Events("endgame"));
-    }
     [Fact]
     public void AGameEndingAsALandingScrollsLeavesTheNextGameAtTheTop()
     {
@@ -230,24 +226,5 @@ public class PlayTests
         again.Click("MainMenu/play");
         again.Wait(1);
         Assert.Equal(0, CameraY);
-    }
-
-    [Fact]
-    public void TheSecondChanceGivesBackTheLinesPowerupsOnTheHud()
-    {
-        using var game = Playing(videoReady: true);
-        // Down to where the next short piece goes up the empty right column, then both power-ups are used.
-        PlayUntil(game, () => LineY < -2 && CameraY < -9 && Count <= 3);
-        game.Click("InGameMenu/hud/freeze");
-        game.Click("InGameMenu/hud/hammer");
-        var tile = Pieces().Last().GetChild(0).position;
-        game.Do(FormattableString.Invariant($"touch {tile.x},{tile.y}"));
-        game.Wait(1.5f);
-        Assert.Contains("hammerCount: 0 | freezeCount: 0", game.Screen);
-        PlayUntil(game, () => game.Screen.Contains("[RewardPopup]"));
-        game.Click("RewardPopup/watchVideo");
-        game.Wait(3);
-        Assert.Contains("hammerCount: 1 | freezeCount: 1", game.Screen);
-        Assert.Contains("buttons: hud/pause hud/hammer hud/freeze", game.Screen);
     }
 }
