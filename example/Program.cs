@@ -80,7 +80,7 @@ public static class Program
         var names = path.Split('/');
         var found = new[] { GameObject.Find(names[0]) }.Where(g => g != null);
         foreach (var name in names.Skip(1))
-            found = found.SelectMany(g => Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i).gameObject).Where(c => c.name == name && c.activeInHierarchy)).ToArray();
+            found = found.SelectMany(g => Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i).gameObject).Where(c => c.name == name && c.activeInHierarchy));
         return found.ToArray();
     }
 

@@ -74,6 +74,9 @@ public sealed class Game : IDisposable
         Wait(0.5f);
     }
 
+    // A tap at a world point, as the start's touch line makes it.
+    public void Tap(Vector3 world) => Do(FormattableString.Invariant($"touch {world.x},{world.y}"));
+
     // The first cells of a snake through the board, as many as the piece count asks.
     public static (int x, int y)[] Snake(int count) =>
         Enumerable.Range(0, 15).Select(i => (i / 5 % 2 == 0 ? i % 5 : 4 - i % 5, i / 5)).Take(count).ToArray();

@@ -35,9 +35,6 @@ public class LevelTests
         piece.view.gameObject.GetComponentsInChildren<TileController>().Select(t => t.transform)
             .First(t => t.localPosition == new Vector3(x, y, 0));
 
-    static void Tap(Game game, Vector3 world) =>
-        game.Do(FormattableString.Invariant($"touch {world.x},{world.y}"));
-
     // Draws a piece of these cells, the count set as a drop sets it.
     static void DrawPiece(Game game, params (int x, int y)[] cells)
     {
@@ -181,7 +178,7 @@ public class LevelTests
         game.Wait(1);
         var bubble = Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform;
         UnityEngine.Random.InitState(1);
-        Tap(game, bubble.position);
+        game.Tap(bubble.position);
         Assert.True(game.Menu<PowerupSpinPopup>().gameObject.activeSelf);
         game.Wait(3);
         Assert.False(game.Menu<PowerupSpinPopup>().gameObject.activeSelf);
@@ -199,7 +196,7 @@ public class LevelTests
         Pool.CreateEntity().AddBubble(BubbleType.POWER_UP, new Vector3(-6, 0, 0), false, false);
         game.Wait(1);
         UnityEngine.Random.InitState(2);
-        Tap(game, Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform.position);
+        game.Tap(Pool.GetGroup(GameMatcher.Bubble).GetEntities().Single().view.gameObject.transform.position);
         game.Wait(2);
         Assert.Contains("[PowerupSpinPopup] resultText: Try again buttons: respin close", game.Screen);
         game.Click("PowerupSpinPopup/close");
@@ -215,7 +212,7 @@ public class LevelTests
         Play(game);
         DrawPiece(game, Game.Snake(5));
         game.Click("InGameMenu/hud/hammer");
-        Tap(game, Tile(Pieces.Single(), 2, 0).position);
+        game.Tap(Tile(Pieces.Single(), 2, 0).position);
         game.Wait(1);
         Assert.Equal(new[] { "0:0 1:0", "3:0 4:0" }, Pieces.Select(Shape).OrderBy(s => s));
         Assert.Equal("0", game.Menu<InGameMenu>().hammerCount.text);
@@ -241,7 +238,7 @@ public class LevelTests
         Play(game);
         DrawPiece(game, (0, 1), (0, 0), (1, 0), (1, 1), (1, 2), (0, 2));
         game.Click("InGameMenu/hud/hammer");
-        Tap(game, Tile(Pieces.Single(), 1, 1).position);
+        game.Tap(Tile(Pieces.Single(), 1, 1).position);
         game.Wait(1);
         Assert.Equal(new[] { "0:0 0:1 0:2 1:0 1:2" }, Pieces.Select(Shape));
     }

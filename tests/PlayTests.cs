@@ -180,8 +180,7 @@ public class PlayTests
         PlayUntil(game, () => CameraY < -9 && Count <= 3);
         game.Click("InGameMenu/hud/freeze");
         game.Click("InGameMenu/hud/hammer");
-        var tile = Pieces().Last().GetChild(0).position;
-        game.Do(FormattableString.Invariant($"touch {tile.x},{tile.y}"));
+        game.Tap(Pieces().Last().GetChild(0).position);
         game.Wait(1.5f);
         Assert.Contains("hammerCount: 0 | freezeCount: 0", game.Screen);
         PlayUntil(game, () => game.Screen.Contains("[RewardPopup]"));
