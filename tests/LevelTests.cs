@@ -232,15 +232,22 @@ public class LevelTests
     }
 
     [Fact]
-    public void HammerKeepsAJoinedRemainderWholeWithoutTheHammeredTile()
+    public void HammerKeepsAJoinedRemainderWholeAndSplitsAThreeWayJoint()
     {
         using var game = Returning();
         Play(game);
-        DrawPiece(game, (0, 1), (0, 0), (1, 0), (1, 1), (1, 2), (0, 2));
+        DrawPiece(game, (0, 1), (1, 1), (1, 0), (2, 0), (2, 1));
+        game.Click("InGameMenu/hud/hammer");
+        game.Tap(Tile(Pieces.Single(), 2, 0).position);
+        game.Wait(1);
+        Assert.Equal(new[] { "0:1 1:0 1:1 2:1" }, Pieces.Select(Shape));
+
+        GameServices.PowerupManager.AddPowerupData(PowerupType.HAMMER);
+        SimpleBus.PublishGameEvent(GameEvent.POWERUP_UPDATED, null);
         game.Click("InGameMenu/hud/hammer");
         game.Tap(Tile(Pieces.Single(), 1, 1).position);
         game.Wait(1);
-        Assert.Equal(new[] { "0:0 0:1 0:2 1:0 1:2" }, Pieces.Select(Shape));
+        Assert.Equal(new[] { "0:1", "1:0", "2:1" }, Pieces.Select(Shape).OrderBy(s => s));
     }
 
     [Fact]

@@ -30,8 +30,12 @@ public class RuleTests
             for (int y = 0; y < BoardUtil.INPUT_GRID_HEIGHT; y++)
             {
                 var cell = new IntVector2(x, y);
-                Assert.Equal(cell, BoardUtil.GetGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfGridIndex(cell)));
-                Assert.Equal(cell, BoardUtil.GetShadowGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfShadowGridIndex(cell)));
+                // The centre and a point in the cell's lower left quarter.
+                foreach (var offset in new[] { Vector3.zero, new Vector3(-0.4f, -0.4f, 0) })
+                {
+                    Assert.Equal(cell, BoardUtil.GetGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfGridIndex(cell) + 2 * offset));
+                    Assert.Equal(cell, BoardUtil.GetShadowGridIndexOfWorldPosition(BoardUtil.GetWorldPositionOfShadowGridIndex(cell) + offset));
+                }
             }
         Assert.Equal(new Vector3(-4, -9, 0), BoardUtil.GetWorldPositionOfGridIndex(new IntVector2(0, 0)));
     }

@@ -35,12 +35,12 @@ namespace BrataRen.PaintTower.Entitas {
                                 Entity appliedPieceParent = e.powerup.appliedPiece.view.gameObject.transform.parent.gameObject.GetEntityLink().entity;
                                 List<IntVector2> spawnablePiecePositions = new List<IntVector2>();
                                 List<int> tilesToCheck = new List<int>();
-                                // Group label per tile: 0 or 1 marks which of at most two new
-                                // pieces it joins, -1 marks the hammered tile.
+                                // Group label per tile: tiles with the same label join the same
+                                // new piece, -1 marks the hammered tile.
                                 List<int> indexColors = new List<int>();
                                 IntVector2[] childPositions = appliedPieceParent.piece.childPositions;
                                 foreach(IntVector2 pos in childPositions) {
-                                    indexColors.Add(0);
+                                    indexColors.Add(indexColors.Count + 1);
                                 }
                                 //Cache the old piece to remove it from data and destroy
                                 int oldPieceId = appliedPieceParent.piece.pieceId;
@@ -51,12 +51,12 @@ namespace BrataRen.PaintTower.Entitas {
                                 // piece stays static.
                                 RigidbodyType2D pieceBodyType = e.powerup.appliedPiece.view.gameObject.transform.parent.gameObject.GetComponent<Rigidbody2D>().bodyType;
                                 
-                                // The first tile seeds group 1 and the rest start in group 0;
-                                // neighbours of the seed take its label. If the first tile is the
+                                // Each tile starts in its own group, the first one in group 1;
+                                // neighbours take the lower label. If the first tile is the
                                 // hammered one it is overwritten to -1.
                                 indexColors[0] = 1;
-                                // First pass spreads each tile's label to its untouched neighbours
-                                // and queues the changed ones for a second pass.
+                                // First pass spreads each tile's label to its neighbours with a
+                                // higher one and queues the changed ones for a second pass.
                                 for (int outerIndex = 0; outerIndex < childPositions.Length; outerIndex++) {
                                     IntVector2 outerIntVector2 = childPositions[outerIndex];
                                     if (outerIntVector2.Equals(hammeredTileLocalPosIntVec2)) {
@@ -64,7 +64,7 @@ namespace BrataRen.PaintTower.Entitas {
                                     } else {
                                         for (int innerIndex = 0; innerIndex < childPositions.Length; innerIndex++) {
                                             IntVector2 innerIntVector2 = childPositions[innerIndex]; 
-                                            if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] != indexColors[outerIndex]) {
+                                            if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] > indexColors[outerIndex]) {
                                                 indexColors[innerIndex] = indexColors[outerIndex];
                                                 if(!tilesToCheck.Contains(innerIndex)) {
                                                     tilesToCheck.Add(innerIndex);
@@ -76,23 +76,23 @@ namespace BrataRen.PaintTower.Entitas {
                                         tilesToCheck.Remove(outerIndex);
                                     }
                                 }
-                                // Second pass walks the queue, which may grow while iterating.
+                                // Second pass walks the queue, which may grow while iterating; a
+                                // tile lowered again after its turn is queued again.
                                 for (int index = 0; index < tilesToCheck.Count; index++) {
                                     IntVector2 outerIntVector2 = childPositions[tilesToCheck[index]];
                                     for (int innerIndex = 0; innerIndex < childPositions.Length; innerIndex++) {
                                         IntVector2 innerIntVector2 = childPositions[innerIndex];
-                                        if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] != indexColors[tilesToCheck[index]]) {
+                                        if (!innerIntVector2.Equals(hammeredTileLocalPosIntVec2) && !outerIntVector2.Equals(innerIntVector2) && outerIntVector2.IsImmediateNeighborOf(innerIntVector2) && indexColors[innerIndex] > indexColors[tilesToCheck[index]]) {
                                             indexColors[innerIndex] = indexColors[tilesToCheck[index]];
-                                            if (!tilesToCheck.Contains(innerIndex)) {
+                                            if (tilesToCheck.IndexOf(innerIndex, index + 1) < 0) {
                                                 tilesToCheck.Add(innerIndex);
                                             }
                                         }
                                     }
                                 }
                                 
-                                // Only labels 0 and 1 become pieces; the hammered tile is left
-                                // out, so the split makes at most two pieces.
-                                for (int index = 0; index < 2; index++) {
+                                // Each label left becomes a piece; the hammered tile is left out.
+                                for (int index = 1; index <= childPositions.Length; index++) {
                                     if (indexColors.Contains(index)) {
                                         spawnablePiecePositions.Clear();
                                         for (int i = 0; i < indexColors.Count; i++) {
@@ -103,7 +103,7 @@ namespace BrataRen.PaintTower.Entitas {
                                         }
                                         
                                         GameServices.TowerDataManager.SetNextPieceId();
-                                        // Both halves reuse the old piece's position, rotation and
+                                        // All parts reuse the old piece's position, rotation and
                                         // colour; only the tiles differ.
                                         Entity pieceEntity = PieceUtil.SpawnPiece(GameServices.TowerDataManager.GetLastPieceId(), oldPieceSpawnPos, oldPieceSpawnRotZ, spawnablePiecePositions.ToArray(), oldPieceColorIndex);
                                         GameObject goPiece = pieceEntity.view.gameObject;
