@@ -126,6 +126,9 @@ public class PlayTests
         Assert.Equal("too much", Hud(game));
         Drag(finger, cells[n - 1]);
         Assert.Equal(("ok", n), (Hud(game), Marked("board").Split(' ').Length));
+        Pool.DestroyEntity(Pool.GetGroup(GameMatcher.InputPosition).GetSingleEntity());
+        HeadlessHost.RunFrame();
+        Assert.Equal("", Marked("shadow"));
 
         game.Click("InGameMenu/hud/pause");
         Drag(finger, cells[n]);

@@ -118,10 +118,6 @@ namespace BrataRen.PaintTower
             this.restartGameCount = 0;
         }
 
-        /// <summary>
-        /// BANNER_CLICKED and the MoPub visibility handler are not removed here and stay subscribed
-        /// after Destroy.
-        /// </summary>
         public void Destroy()
         {
             GameServices.AdService.RemoveListener(AdEvent.REWARDED_DISMISSED, this.HandleOnVideoDismissed);
@@ -131,6 +127,8 @@ namespace BrataRen.PaintTower
 
             GameServices.AdService.RemoveListener(AdEvent.BANNER_SHOWN, this.HandleBannerShown);
             GameServices.AdService.RemoveListener(AdEvent.BANNER_FAILED, this.HandleBannerFailed);
+            GameServices.AdService.RemoveListener(AdEvent.BANNER_CLICKED, this.HandleBannerFailed);
+            MoPubManager.OnBannerVisibilityChangedEvent -= BannerVisibiltyChanged;
         }
 
         #endregion FRAMEWORK METHODS

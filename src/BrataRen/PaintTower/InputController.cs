@@ -364,10 +364,12 @@ namespace BrataRen.PaintTower
 		}
 
 		/// <summary>
-		/// Needs Start to have run first, because the lists and the pool are created there.
+		/// Does nothing before Start, because the lists and the pool are created there.
 		/// </summary>
 		public void ClearInputs ()
 		{
+			if (pool == null)
+				return;
 			draggingFinger = null;
 
 			foreach (var obj in activeInputPieces) {

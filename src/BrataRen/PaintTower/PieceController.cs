@@ -26,7 +26,7 @@ namespace BrataRen.PaintTower {
 			// CheckBodyTypeAndEndCondition later decides between static and dynamic.
 			GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
 			savedPosition = transform.position;
-			savedRotationZ = transform.rotation.z;
+			savedRotationZ = transform.localEulerAngles.z;
 			isCollidedWithTower = false;
 			pool = Pools.sharedInstance.game;
     }

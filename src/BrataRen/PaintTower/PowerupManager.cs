@@ -123,13 +123,14 @@ namespace BrataRen.PaintTower
         {
             if (GameMode.SINGLE.Equals(Main.Instance.GetGameMode()))
             {
-                // The snapshot adds the same PowerupData values, so how it relates to later
-                // changes depends on whether PowerupData is a struct or class.
+                // The snapshot takes copies of the used piece lists, so later uses stay out of it.
                 this.rewardTowerPowerups.Clear();
                 List<PowerupType> types = new List<PowerupType>(this.powerups.Keys);
                 foreach (PowerupType type in types)
                 {
-                    this.rewardTowerPowerups.Add(type, this.powerups[type]);
+                    PowerupData snapshot = this.powerups[type];
+                    snapshot.usedPieceIds = new List<int>(snapshot.usedPieceIds);
+                    this.rewardTowerPowerups.Add(type, snapshot);
                 }
             }
         }
@@ -142,7 +143,9 @@ namespace BrataRen.PaintTower
             List<PowerupType> types = new List<PowerupType>(this.rewardTowerPowerups.Keys);
             foreach (PowerupType type in types)
             {
-                this.powerups.Add(type, this.rewardTowerPowerups[type]);
+                PowerupData data = this.rewardTowerPowerups[type];
+                data.usedPieceIds = new List<int>(data.usedPieceIds);
+                this.powerups.Add(type, data);
             }
             this.SavePowerupData();
         }

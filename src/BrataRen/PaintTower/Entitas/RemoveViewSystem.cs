@@ -11,6 +11,8 @@ namespace BrataRen.PaintTower.Entitas
 
         private Pool pool;
         private Group loadedGroup;
+        // The asset each view was loaded from, kept because the asset is removed before its view.
+        private readonly Dictionary<GameObject, AssetComponent> viewAssets = new Dictionary<GameObject, AssetComponent>();
 
         /// <summary>
         /// Removing Asset triggers Execute, which then removes View and so sets off the destroy
@@ -29,12 +31,13 @@ namespace BrataRen.PaintTower.Entitas
 
             //Subscribe event
             loadedGroup.OnEntityRemoved += LoadedGroup_OnEntityRemoved;
+            loadedGroup.OnEntityAdded += (group, entity, index, component) => viewAssets[entity.view.gameObject] = entity.hasAsset ? entity.asset : null;
         }
 
         private void LoadedGroup_OnEntityRemoved(Group group, Entity entity, int index, IComponent component)
         {
-            // The asset may already be gone when this fires; a null asset sends the object back to
-            // the pool.
+            // The asset is usually gone when this fires, so the one kept for the view is used; a
+            // null asset sends the object back to the pool.
             var asset = entity.hasAsset? entity.asset : null;
             var view = (ViewComponent)component;
             var gameObject = view.gameObject;
@@ -43,6 +46,8 @@ namespace BrataRen.PaintTower.Entitas
             {
                 return;
             }
+            if (viewAssets.Remove(gameObject, out var keptAsset))
+                asset = keptAsset;
 
             IViewAsyncDestroyHelper helper = gameObject.GetComponent<IViewAsyncDestroyHelper>();
             // The object is unlinked before any async helper runs, so an entity is never reached

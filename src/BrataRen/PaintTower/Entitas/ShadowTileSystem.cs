@@ -32,9 +32,9 @@ namespace BrataRen.PaintTower.Entitas
 
         public void Execute(List<Entity> entities)
         {
-            // Needs the single InputPosition entity; with no such entity this lookup has nothing
-            // to read.
-            var activeShadowTiles = pool.GetGroup(GameMatcher.InputPosition).GetSingleEntity().inputPosition.positions;
+            // Reads the single InputPosition entity; once it is removed no shadow tile is active.
+            var inputPositionEntity = pool.GetGroup(GameMatcher.InputPosition).GetSingleEntity();
+            var activeShadowTiles = inputPositionEntity != null ? inputPositionEntity.inputPosition.positions : new List<IntVector2>();
             foreach (var shadow in shadowGroup.GetEntities())
             {
                 // List.Contains compares IntVector2 values with Equals, once per shadow tile.
