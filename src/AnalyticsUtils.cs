@@ -15,8 +15,8 @@ public static class AnalyticsUtils
 
     public static void SendUIEvent (string type, string screen)
     {
-		// ms_timestamp holds DateTime ticks, which are units of 100 ns since year 1.
-		SendEvent ("ui", new Dictionary<string,string> { { "type", type }, { "screen", screen }, { "ms_timestamp", DateTime.UtcNow.Ticks.ToString() } });
+		// ms_timestamp holds milliseconds since the Unix epoch.
+		SendEvent ("ui", new Dictionary<string,string> { { "type", type }, { "screen", screen }, { "ms_timestamp", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString() } });
     }
 
 	public static void SendStartEvent (string type)

@@ -162,6 +162,24 @@ public class AdsTests
     }
 
     [Fact]
+    public void ACdnConfigThatIsNotJsonIsAConfigError()
+    {
+        var files = Path.Combine(Path.GetTempPath(), "cdn-test-" + Guid.NewGuid().ToString("N"));
+        var config = Path.Combine(files, "painttowera", "prod", "android");
+        Directory.CreateDirectory(config);
+        File.WriteAllText(Path.Combine(config, "crossPromo.json"), "<html>Service Unavailable</html>");
+        using var cdn = new CrossPromoCdn(files);
+        Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", cdn.Url);
+        try
+        {
+            using var game = new Game(false);
+            var booted = Game.Output(() => { Scene.Load(); game.Wait(1); });
+            Until(game, text => (booted + text).Contains("Get CrossPromo Config API call returned ERROR"));
+        }
+        finally { Environment.SetEnvironmentVariable("CROSS_PROMO_SERVER_URL", null); }
+    }
+
+    [Fact]
     public void CrossPromoInterstitialAndMenuItemShowOpenTheStoreAndHide()
     {
         using var game = new Game();

@@ -41,8 +41,8 @@ namespace BrataRen.Framework.Services.CrossPromo
                         "\n\t-ResponseText: " + i_responseText + "\n\t-HttpError: " + i_httpError +
                         "\n\t-ErrorPayload: " + i_errorPayload);
                     // The text overload also deserializes the body as a campaign list, so an empty
-                    // body or one that parses to null is reported as INVALID_JSON before the
-                    // success branch runs.
+                    // body or one that fails to parse or parses to null is reported as INVALID_JSON
+                    // before the success branch runs.
                     ErrorResponse errorResponse = checkIfErrorResponse (i_responseText, i_httpError, i_errorPayload);
                     // The HTTP error is checked again here, so a failed request reaches the error
                     // handler even if the response check returned null.
@@ -135,7 +135,7 @@ namespace BrataRen.Framework.Services.CrossPromo
                         };
                     }
                 }
-                else
+                if (error == null)
                 {
                     error = new ErrorResponse
                     {
@@ -163,7 +163,7 @@ namespace BrataRen.Framework.Services.CrossPromo
 
         /// <summary>
         /// Text form of the check. Besides HTTP errors, it treats a null or empty body, or a body
-        /// that deserializes to null, as INVALID_JSON.
+        /// that fails to deserialize or deserializes to null, as INVALID_JSON.
         /// </summary>
         private static ErrorResponse checkIfErrorResponse (string i_responseText, HttpError i_httpError, string i_errorPayload)
         {
@@ -188,7 +188,7 @@ namespace BrataRen.Framework.Services.CrossPromo
                         };
                     }
                 }
-                else
+                if (error == null)
                 {
                     error = new ErrorResponse
                     {
@@ -200,9 +200,14 @@ namespace BrataRen.Framework.Services.CrossPromo
             }
             else if (!string.IsNullOrEmpty (i_responseText))
             {
-                // A malformed body is not caught here, so a parse exception propagates out of the
-                // response callback.
-                List<CrossPromoData> crossPromoData = JsonConvert.DeserializeObject<List<CrossPromoData>>(i_responseText);
+                List<CrossPromoData> crossPromoData = null;
+                try
+                {
+                    crossPromoData = JsonConvert.DeserializeObject<List<CrossPromoData>>(i_responseText);
+                }
+                catch (JsonException)
+                {
+                }
                 if (crossPromoData == null)
                 {
                     //--- Deserialize fails for null and invalid json

@@ -61,9 +61,11 @@ namespace BrataRen.Framework.Services.CrossPromo {
 				case CreativeType.Video:
 				promoRawImage.texture = renderTex;
 					promoVideoPlayer.url = CrossPromoUtil.GetCreativePath(cpData.campaignId, cpData.creativeId,cpData.creativeUrl);
-					// A fresh AudioSource is added on every video show; nothing here removes
-					// earlier ones.
-					AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+					// The AudioSource added by the first video show is reused by later ones.
+					AudioSource audioSource = gameObject.GetComponent<AudioSource>();
+					if(audioSource == null) {
+						audioSource = gameObject.AddComponent<AudioSource>();
+					}
 					audioSource.playOnAwake = false;
 					promoVideoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
 					promoVideoPlayer.EnableAudioTrack(0, true);
@@ -106,7 +108,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 					download.onClick.RemoveAllListeners();
 				}
 
-				string url = "https://app.adjust.com/" + cpData.campaignId + "?campaign=" + cpData.campaignName + "&adgroup=" + CommonUtils.EnumToString(cpData.type) + "&creative=" + cpData.creativeId;
+				string url = "https://app.adjust.com/" + cpData.campaignId + "?campaign=" + System.Uri.EscapeDataString(cpData.campaignName) + "&adgroup=" + CommonUtils.EnumToString(cpData.type) + "&creative=" + System.Uri.EscapeDataString(cpData.creativeId);
 				SceneAttachment.AttachCoroutine(OpenURL(url));
 				if(analyticsSendEventCallback != null) {
 					analyticsSendEventCallback(cpData, "click");

@@ -288,15 +288,21 @@ namespace BrataRen.Framework.Services.CrossPromo
         }
 
         /// <summary>
-        /// The next download starts only after a successful write. A response that fails the checks
-        /// here stops the chain with items still queued.
+        /// The next download starts whether or not the response passes the checks here and its
+        /// write succeeds, so the rest of the queue is not stalled.
         /// </summary>
         private void getDownloadCreativeSuccessHandler(DownloadCreativeResponse i_response, byte[] i_rawMessage)
         {
             logger.Info("Download CrossPromo Creative API call returned SUCCESS. [" + i_rawMessage + "]");
-            if (i_response != null && i_response.ResponseStatus == CrossPromoServiceConsts.API.PAYLOAD_KEY__RESPONSE_STATUS__SUCCESS && i_response.CreativePath != null && i_rawMessage.Length > 0)
+            try
             {
-                File.WriteAllBytes(i_response.CreativePath, i_rawMessage);
+                if (i_response != null && i_response.ResponseStatus == CrossPromoServiceConsts.API.PAYLOAD_KEY__RESPONSE_STATUS__SUCCESS && i_response.CreativePath != null && i_rawMessage.Length > 0)
+                {
+                    File.WriteAllBytes(i_response.CreativePath, i_rawMessage);
+                }
+            }
+            finally
+            {
                 dequeueAndDownloadRemoteCreative();
             }
         }
@@ -397,8 +403,11 @@ namespace BrataRen.Framework.Services.CrossPromo
             for (int i = 0; i < cpDataList.Count; i++)
             {
                 // The same instances go into both lists, so the sync that follows finds them all
-                // as still in use.
-                crossPromoUserData.remoteCrossPromoData.Add(cpDataList[i]);
+                // as still in use. A remote list that already arrived is left as received.
+                if (!readyToSync)
+                {
+                    crossPromoUserData.remoteCrossPromoData.Add(cpDataList[i]);
+                }
                 crossPromoUserData.localCrossPromoData.Add(cpDataList[i]);
             }
         }
