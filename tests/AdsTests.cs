@@ -135,6 +135,21 @@ public class AdsTests
     }
 
     [Fact]
+    public void AHudDestroyedInAGameOffersNoVideoThatLoadsLater()
+    {
+        using var game = new Game();
+        AdNetworkSdk.NoFill = true;
+        game.ReturningPlayer();
+        GameServices.DB.SetInt("gameindex", 5);
+        game.Click("MainMenu/play");
+        game.Wait(1);
+        UnityEngine.Object.Destroy(game.Menu<BrataRen.MenuSystem.InGameMenu>().gameObject);
+        AdNetworkSdk.NoFill = false;
+        Assert.Contains("[ads] rewarded video loaded", Game.Output(() => game.Wait(16)));
+        Assert.DoesNotContain(AnalyticsBackend.Events, e => e.name == "rewarded_video");
+    }
+
+    [Fact]
     public void CrossPromoConfigComesFromTheCdnAndOnPlayCreativesAreSynced()
     {
         var data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

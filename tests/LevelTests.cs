@@ -127,6 +127,17 @@ public class LevelTests
     }
 
     [Fact]
+    public void ALevelHudDestroyedWhileShownCountsNoMoreStars()
+    {
+        using var game = Returning();
+        PlayLevelOne(game);
+        UnityEngine.Object.Destroy(game.Menu<LevelInGameMenu>().gameObject);
+        game.Wait(0.1f);
+        PassLine();
+        Assert.Equal(0, Pool.level.starCount);
+    }
+
+    [Fact]
     public void AFailedLevelEndsBackAtTheListKeepingItsStars()
     {
         using var game = Returning();

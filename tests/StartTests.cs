@@ -167,6 +167,27 @@ public class StartTests
     }
 
     [Fact]
+    public void AScreenWithoutTransitionsAppearsAndGoesAtOnce()
+    {
+        using var game = new Game();
+        // Every screen of the scene has a transition controller: two plain screens without one, under a menu
+        // manager of their own (kept off, as it would present a main menu on enable).
+        var root = new GameObject("menus");
+        root.SetActive(false);
+        GameObject Add<T>() where T : Menu { var go = new GameObject(typeof(T).Name); go.transform.SetParent(root.transform, false); go.AddComponent<T>(); return go; }
+        var pause = Add<PausePopup>();
+        Add<RewardPopup>();
+        HeadlessHost.FillPlaceholders(root);
+        var menus = root.AddComponent<MenuManager>();
+        menus.enabled = false;
+        root.SetActive(true);
+        menus.Present<PausePopup>();
+        menus.Present<RewardPopup>();
+        Assert.False(pause.activeSelf);
+        Assert.Contains(AnalyticsBackend.Events, e => e.name == "rewarded_video" && e.data["state"] == "appear");
+    }
+
+    [Fact]
     public void ScoreAndBestShowAtOnceAndStayAfterALevel()
     {
         using var game = new Game();

@@ -52,9 +52,9 @@ namespace BrataRen.MenuSystem
         private Pool pool;
         
         /// <summary>
-        /// These score and animation subscriptions are paired with OnDestroy, so they stay live
+        /// These ad, score and animation subscriptions are paired with OnDestroy, so they stay live
         /// while the menu is hidden. The bus subscriptions are paired with the appear and disappear
-        /// hooks instead.
+        /// hooks instead, and are also dropped in OnDestroy in case the menu is destroyed while shown.
         /// </summary>
         void Start()
         {
@@ -80,11 +80,21 @@ namespace BrataRen.MenuSystem
             pause.onClick.RemoveAllListeners();
             rewardedVideo.onClick.RemoveAllListeners();
             
+            GameServices.AdService.RemoveListener(AdEvent.REWARDED_LOADED, OnRewardedVideoLoaded);
+            
             GameServices.ScoreManager.OnScoreChanged -= OnScoreChanged;
             GameServices.ScoreManager.OnHighScoreChanged -= OnHighScoreChanged;
             GameServices.ScoreManager.OnPieceCountChanged -= OnPieceCountChanged;
             GameServices.ScoreManager.OnScoreMultiplierChanged -= OnScoreMultiplierChanged;
             GameServices.AnimationManager.OnAnimationStateChanged -= OnAnimationStateChanged;
+
+            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL, OnTutorialStep);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL_DONE, OnTutorialDone);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.PIECE_COUNT, OnInputPieceCountChanged);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.MULTIPLAYER_TEXT, OnMultiplayerTextFloat);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_BUBBLE_POPPED, OnPowerupBubblePopped);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_UPDATED, OnPowerupUpdate);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_WIN, OnPowerupWin);
         }
 
         /// <summary>
@@ -490,11 +500,11 @@ namespace BrataRen.MenuSystem
 
         /// <summary>
         /// Blocks taps while power-up or reward animations play. LerpAnchoredPosition clears this
-        /// state when its animation ends.
+        /// state when its animation ends; until the tutorial is done its block stays.
         /// </summary>
         private void OnAnimationStateChanged(bool isAnimationRunning)
         {
-            canvasGroup.blocksRaycasts = !isAnimationRunning;
+            canvasGroup.blocksRaycasts = !isAnimationRunning && GameServices.TutorialManager.IsTutorialDone();
         }
 
         /// <summary>

@@ -55,9 +55,12 @@ namespace BrataRen.MenuSystem
             pause.onClick.RemoveAllListeners();
             GameServices.ScoreManager.OnPieceCountChanged -= OnPieceCountChanged;
             GameServices.AnimationManager.OnAnimationStateChanged -= OnAnimationStateChanged;
-            // PIECE_COUNT is subscribed on every appear, so it is also dropped here in case the
-            // menu is destroyed while still shown.
+            // The bus events are subscribed on every appear, so they are also dropped here in case
+            // the menu is destroyed while still shown.
             SimpleBus.UnSubscribeGameEvent(GameEvent.PIECE_COUNT, OnInputPieceCountChanged);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.LINE_REACHED, OnLineReached);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL, OnTutorialStep);
+            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL_DONE, OnTutorialDone);
         }
 
         protected override void OnAfterAppear()
@@ -242,7 +245,7 @@ namespace BrataRen.MenuSystem
 
         private void OnAnimationStateChanged(bool isAnimationRunning)
         {
-            canvasGroup.interactable = !isAnimationRunning;
+            canvasGroup.interactable = !isAnimationRunning && GameServices.TutorialManager.IsTutorialDone();
         }
 
         public void OnApplicationPause(bool pause)

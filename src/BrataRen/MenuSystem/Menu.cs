@@ -59,6 +59,9 @@ public abstract class Menu : MonoBehaviour {
             transitionControllerCheckList.Add(id);
             i.Appear(() => OnTransitionCompleted(id, true));
         }
+        if (transitionControllers.Length == 0) {
+            OnTransitionCompleted(0, true);
+        }
     }
 
     /// <summary>
@@ -72,6 +75,9 @@ public abstract class Menu : MonoBehaviour {
             var id = i.GetHashCode();
             transitionControllerCheckList.Add(id);
             i.Disappear(() => OnTransitionCompleted(id, false));
+        }
+        if (transitionControllers.Length == 0) {
+            OnTransitionCompleted(0, false);
         }
     }
 

@@ -433,14 +433,12 @@ namespace BrataRen.MenuSystem
 
         private void OnFingerUp(LeanFinger finger)
         {
-            // Both conditions must hold to ignore the event, so a finger other than the tracked
-            // one still reaches the code below while the popup is active.
-            if (finger != draggingFinger && gameObject.activeInHierarchy == false)
+            // Only the tracked finger gets through, and only while the popup is active.
+            if (finger != draggingFinger || gameObject.activeInHierarchy == false)
             {
                 return;
             }
 
-            // The game receives the tracked finger, not necessarily the finger that was lifted.
             // The tracked finger is cleared even when the touch ended outside the highlight.
             if (TutorialController.Instance.IsInsideHighlight(finger.ScreenPosition))
             {
@@ -453,7 +451,7 @@ namespace BrataRen.MenuSystem
 
         private void OnFingerDrag(LeanFinger finger)
         {
-            if (finger != draggingFinger && gameObject.activeInHierarchy == false)
+            if (finger != draggingFinger || gameObject.activeInHierarchy == false)
             {
                 return;
             }
@@ -467,10 +465,13 @@ namespace BrataRen.MenuSystem
             else
             {
                 // A drag that leaves the highlight is ended for the game by sending a finger up
-                // with the position zeroed. This writes to the shared LeanFinger, so any other
-                // listener reading this finger afterwards sees the zeroed position.
+                // with the position zeroed, once: the tracking is cleared. The shared LeanFinger
+                // gets its position back for any other listener reading it afterwards.
+                Vector2 position = draggingFinger.ScreenPosition;
                 draggingFinger.ScreenPosition = Vector2.zero;
                 InputController.Instance.OnFingerUp(draggingFinger);
+                draggingFinger.ScreenPosition = position;
+                draggingFinger = null;
             }
         }
     }
