@@ -88,13 +88,7 @@ namespace BrataRen.MenuSystem
             GameServices.ScoreManager.OnScoreMultiplierChanged -= OnScoreMultiplierChanged;
             GameServices.AnimationManager.OnAnimationStateChanged -= OnAnimationStateChanged;
 
-            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL, OnTutorialStep);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL_DONE, OnTutorialDone);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.PIECE_COUNT, OnInputPieceCountChanged);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.MULTIPLAYER_TEXT, OnMultiplayerTextFloat);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_BUBBLE_POPPED, OnPowerupBubblePopped);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_UPDATED, OnPowerupUpdate);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.POWERUP_WIN, OnPowerupWin);
+            OnAfterDisappear();
         }
 
         /// <summary>
