@@ -57,10 +57,7 @@ namespace BrataRen.MenuSystem
             GameServices.AnimationManager.OnAnimationStateChanged -= OnAnimationStateChanged;
             // The bus events are subscribed on every appear, so they are also dropped here in case
             // the menu is destroyed while still shown.
-            SimpleBus.UnSubscribeGameEvent(GameEvent.PIECE_COUNT, OnInputPieceCountChanged);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.LINE_REACHED, OnLineReached);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL, OnTutorialStep);
-            SimpleBus.UnSubscribeGameEvent(GameEvent.TUTORIAL_DONE, OnTutorialDone);
+            OnAfterDisappear();
         }
 
         protected override void OnAfterAppear()

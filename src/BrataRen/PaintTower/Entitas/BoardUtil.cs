@@ -28,8 +28,8 @@ namespace BrataRen.PaintTower.Entitas
         {
             // Inverse of GetWorldPositionOfGridIndex, using the cell's bottom-left edge; the int
             // cast rounds toward zero, so points just left of or below the grid still give 0.
-            var xPos = (position.x - (-(GetBoardWidth() * 0.5f))) / 2.0f;
-            var yPos = (position.y - (-(GetBoardHeight() * 0.5f) - 10 + Camera.main.transform.position.y)) / 2.0f;
+            var xPos = (position.x + (GetBoardWidth() * 0.5f)) / 2.0f;
+            var yPos = (position.y + (GetBoardHeight() * 0.5f) + 10 - Camera.main.transform.position.y) / 2.0f;
             return new IntVector2((int)xPos, (int)yPos);
         }
 
@@ -58,8 +58,8 @@ namespace BrataRen.PaintTower.Entitas
         {
             // Same inverse mapping as the input grid, from the cell's bottom-left edge, with 1-unit
             // cells and the shadow offsets.
-            var xPos = (position.x - (-(GetShadowBoardWidth() * 0.5f))) / SHADOW_GRID_CELL_SIZE;
-            var yPos = (position.y - (-(GetShadowBoardHeight() * 0.5f) - 3.4f + Camera.main.transform.position.y)) / SHADOW_GRID_CELL_SIZE;
+            var xPos = (position.x + (GetShadowBoardWidth() * 0.5f)) / SHADOW_GRID_CELL_SIZE;
+            var yPos = (position.y + (GetShadowBoardHeight() * 0.5f) + 3.4f - Camera.main.transform.position.y) / SHADOW_GRID_CELL_SIZE;
             return new IntVector2((int)xPos, (int)yPos);
         }
 
