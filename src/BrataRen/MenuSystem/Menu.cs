@@ -54,10 +54,10 @@ public abstract class Menu : MonoBehaviour {
             transform.SetAsLastSibling();
         }
         transitionControllerCheckList = new List<int>();
-        foreach (var i in transitionControllers) {
-            var id = i.GetHashCode();
+        foreach (var controller in transitionControllers) {
+            var id = controller.GetHashCode();
             transitionControllerCheckList.Add(id);
-            i.Appear(() => OnTransitionCompleted(id, true));
+            controller.Appear(() => OnTransitionCompleted(id, true));
         }
         if (transitionControllers.Length == 0) {
             OnTransitionCompleted(0, true);
@@ -71,10 +71,10 @@ public abstract class Menu : MonoBehaviour {
         this.OnDisappearCompleted = OnDisappearCompleted;
         OnBeforeDisappear();
         transitionControllerCheckList = new List<int>();
-        foreach (var i in transitionControllers) {
-            var id = i.GetHashCode();
+        foreach (var controller in transitionControllers) {
+            var id = controller.GetHashCode();
             transitionControllerCheckList.Add(id);
-            i.Disappear(() => OnTransitionCompleted(id, false));
+            controller.Disappear(() => OnTransitionCompleted(id, false));
         }
         if (transitionControllers.Length == 0) {
             OnTransitionCompleted(0, false);
