@@ -325,9 +325,9 @@ namespace BrataRen.MenuSystem
  
             // The crown flies along a curve from beside the tower line to the best-score icon. Its
             // control point is 2 to 4 units to the right of the start and 1 unit lower.
-            Vector3 b3 = new Vector3(highscoreIcon.transform.position.x,highscoreIcon.transform.position.y,highscoreIcon.transform.position.z);
+            Vector3 b1 = highscoreIcon.transform.position;
             Vector3 b2 = new Vector3(crown.transform.position.x + UnityEngine.Random.Range(2, 5), crown.transform.position.y - 1, crown.transform.position.z);
-            SceneAttachment.AttachCoroutine(LerpBezierPosition(crown.transform, 1.2f, b3, b2,
+            SceneAttachment.AttachCoroutine(LerpBezierPosition(crown.transform, 1.2f, b1, b2,
                 crown.transform.position));
             GameServices.Audio.PlayEffect("linepassed1");
             rewardedVideo.gameObject.SetActive(false);
