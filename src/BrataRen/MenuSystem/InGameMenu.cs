@@ -399,11 +399,11 @@ namespace BrataRen.MenuSystem
                 GameServices.AdManager.CanShowRewardedVideo())
             {
                 int gameIndex = ServiceLocator.Instance.GetService<AnalyticsReceiverProvider>().GetGameIndex();
-                int lastDate = GameServices.DB.GetInt("rewardedVideoShowedForScoreInGameIndex", 1);
-                rewardedVideo.gameObject.SetActive(lastDate < gameIndex);
+                int lastRewardedGameIndex = GameServices.DB.GetInt("rewardedVideoShowedForScoreInGameIndex", 1);
+                rewardedVideo.gameObject.SetActive(lastRewardedGameIndex < gameIndex);
                 // The "appear" event is published on every call where the button is shown, not
                 // only on the first.
-                if (lastDate < gameIndex)
+                if (lastRewardedGameIndex < gameIndex)
                 {
                     SimpleBus.PublishGameEvent(GameEvent.REWARDED_VIDEO_ACTION, new Dictionary<string, object>
                     {
