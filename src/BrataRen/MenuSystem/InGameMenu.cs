@@ -505,10 +505,10 @@ namespace BrataRen.MenuSystem
         /// This is a Unity message, so it runs even while the menu is hidden. It pauses and resumes
         /// the game-duration analytics with the app.
         /// </summary>
-        public void OnApplicationPause(bool pause)
+        public void OnApplicationPause(bool pauseStatus)
         {
             DurationManager gameDuration =	ServiceLocator.Instance.GetService<AnalyticsReceiverProvider>().gameDuration;
-            if (pause == true)
+            if (pauseStatus)
             {
                 gameDuration.PauseDuration();
             }

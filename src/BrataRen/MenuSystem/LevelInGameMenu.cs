@@ -245,11 +245,11 @@ namespace BrataRen.MenuSystem
             canvasGroup.interactable = !isAnimationRunning && GameServices.TutorialManager.IsTutorialDone();
         }
 
-        public void OnApplicationPause(bool pause)
+        public void OnApplicationPause(bool pauseStatus)
         {
             var durationManager = ServiceLocator.Instance.GetService<AnalyticsReceiverProvider>().gameDuration;
 
-            if (pause)
+            if (pauseStatus)
             {
                 durationManager.PauseDuration();
             }
