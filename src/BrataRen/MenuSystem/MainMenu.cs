@@ -206,8 +206,8 @@ namespace BrataRen.MenuSystem
 
             // Elapsed seconds since the offer stamp, taken from a 2-day window: with 1 day elapsed
             // the cooldown sent is 86400 seconds.
-            var startTime = Util.GetTime() - GameServices.StoreManager.GetStarterPackTimeStamp();
-            var starterPackTimeSpan = TimeSpan.FromSeconds(startTime);
+            var elapsedSeconds = Util.GetTime() - GameServices.StoreManager.GetStarterPackTimeStamp();
+            var starterPackTimeSpan = TimeSpan.FromSeconds(elapsedSeconds);
             var offerCooldownSpan = TimeSpan.FromDays(2);
             var remainingSpan = offerCooldownSpan.Subtract(starterPackTimeSpan);
 
