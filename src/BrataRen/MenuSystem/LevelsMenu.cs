@@ -77,15 +77,15 @@ namespace BrataRen.MenuSystem
             if (GameServices.LevelDataManager.GetLastLevelId() > 9)
             {
                 var currentLevelId = GameServices.LevelDataManager.GetLastLevelId();
-                var row = currentLevelId % 3;
+                var column = currentLevelId % 3;
                 // Three buttons per row and 33 rows: level 30 gives (30-0)/3/33 of about 0.303, so
                 // the scroll target is about 0.697, counted from the bottom.
-                var activeRow = (float) (GameServices.LevelDataManager.GetLastLevelId() - row) / 3 / 33;
+                var activeRow = (float) (GameServices.LevelDataManager.GetLastLevelId() - column) / 3 / 33;
 
                 // The scroll time grows with the level, 0.02 s per level, up to 0.2 s, so from
                 // level 10 on it is always 0.2 s.
-                var currentTime = Mathf.Min(0.02f * GameServices.LevelDataManager.GetLastLevelId(), 0.2f);
-                SceneAttachment.AttachCoroutine(LerpverticalNormalizedPosition(scrollRect, currentTime, 1 - activeRow));
+                var scrollTime = Mathf.Min(0.02f * GameServices.LevelDataManager.GetLastLevelId(), 0.2f);
+                SceneAttachment.AttachCoroutine(LerpverticalNormalizedPosition(scrollRect, scrollTime, 1 - activeRow));
             }
         }
 
