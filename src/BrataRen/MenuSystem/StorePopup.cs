@@ -261,8 +261,8 @@ public class StorePopup : Menu {
 
     private void VerifyPurchase(StoreItemData storeItem, string transactionId) {
         GGLogger.GetLogWriter().Info("VerifyPurchase");
-        verifier.VerifyPurchase(storeItem, transactionId, (obj) => {
-            if (obj) {
+        verifier.VerifyPurchase(storeItem, transactionId, (isVerified) => {
+            if (isVerified) {
                 GGLogger.GetLogWriter().Info("Purchase verified");
             } else {
                 GGLogger.GetLogWriter().Info("Purchase is not verified");
