@@ -103,7 +103,7 @@ public class MenuManager : MonoBehaviour {
         }
     }
 
-    public void CloseAllOtherPopus<T>() where T : Menu {
+    public void CloseAllOtherPopups<T>() where T : Menu {
         for (int i = popups.Count - 1; i >= 0; --i) {
             var requestedMenu = popups.ElementAt(i);
             if (requestedMenu is T) {

@@ -342,7 +342,7 @@ namespace BrataRen.MenuSystem
 			for (int i = 0; i < highlights.Length; ++i)
             {
                 highlights[i].gameObject.SetActive(false);
-				if( highlights[i].GetComponent<HighlightTypeScript>().GetHiglightType().Equals(type) && result == null){
+				if( highlights[i].GetComponent<HighlightTypeScript>().GetHighlightType().Equals(type) && result == null){
 					highlights[i].gameObject.SetActive(true);
 					result = highlights[i];
 					activeHighlightImage = result.GetComponent<Image>();

@@ -225,7 +225,7 @@ namespace BrataRen.PaintTower {
           if (lastShowGameIndex < currentGameIndex) {
             GameServices.TowerDataManager.SaveTowerData();
             GameServices.TowerDataManager.SaveRewardTowerData();
-            menuManager.CloseAllOtherPopus<RewardPopup>();
+            menuManager.CloseAllOtherPopups<RewardPopup>();
             GameServices.AdManager.SetLastEndGameRVShowedGameIndex(currentGameIndex);
             menuManager.Present<RewardPopup>(false);
             return;

@@ -6,7 +6,7 @@ namespace BrataRen.Tutorial {
 		[SerializeField]
 		private HighlightType type;
 
-		public HighlightType GetHiglightType () {
+		public HighlightType GetHighlightType () {
 			return type;
 		}
 	}
