@@ -198,8 +198,8 @@ namespace BrataRen.MenuSystem
 			if( currentTutorialStepData.isDialogue ){
 				if( currentTutorialStepData.textDatas != null ){
 					for( int i = 0; i < currentTutorialStepData.textDatas.Length; i++ ){
-						TextMeshProUGUI tempText = Resources.Load<TextMeshProUGUI>("TutorialReferences/"+"ReferenceText");
-						TextMeshProUGUI textInstance = TextMeshProUGUI.Instantiate(tempText, dialogue.transform);
+						TextMeshProUGUI referenceText = Resources.Load<TextMeshProUGUI>("TutorialReferences/"+"ReferenceText");
+						TextMeshProUGUI textInstance = TextMeshProUGUI.Instantiate(referenceText, dialogue.transform);
 						textInstance.transform.localScale = Vector3.one;
 						textInstance.GetComponent<TextMeshProUGUI>().text = currentTutorialStepData.textDatas[i].textString;
 						textInstance.GetComponent<TextMeshProUGUI>().fontSize = currentTutorialStepData.textDatas[i].fontSize;
