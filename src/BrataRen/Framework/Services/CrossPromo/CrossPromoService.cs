@@ -469,7 +469,7 @@ namespace BrataRen.Framework.Services.CrossPromo
 
         private CrossPromoData getRandomCrossPromoDataWithVideoCreative (CrossPromoType i_crossPromoType)
         {
-            List<CrossPromoData> filteredRemoteCrossPromoData = new List<CrossPromoData> ();
+            List<CrossPromoData> filteredCrossPromoData = new List<CrossPromoData> ();
             for (int i = 0; i < crossPromoUserData.localCrossPromoData.Count; i++)
             {
                 CrossPromoData cpData = crossPromoUserData.localCrossPromoData[i];
@@ -492,11 +492,11 @@ namespace BrataRen.Framework.Services.CrossPromo
                             continue;
                         }
                     }
-                    filteredRemoteCrossPromoData.Add(cpData);
+                    filteredCrossPromoData.Add(cpData);
                 }
             }
 
-            if (filteredRemoteCrossPromoData.Count == 0)
+            if (filteredCrossPromoData.Count == 0)
             {
                 return null;
             }
@@ -504,13 +504,13 @@ namespace BrataRen.Framework.Services.CrossPromo
             // A fresh Random is created per call. Calls made close together can share a time-based
             // seed and return the same pick.
             System.Random random = new System.Random();
-            int randIndex = random.Next (0, filteredRemoteCrossPromoData.Count);
-            return filteredRemoteCrossPromoData[randIndex];
+            int randIndex = random.Next (0, filteredCrossPromoData.Count);
+            return filteredCrossPromoData[randIndex];
         }
 
         private CrossPromoData getRandomCrossPromoDataWithImageCreative (CrossPromoType i_crossPromoType)
         {
-            List<CrossPromoData> filteredRemoteCrossPromoData = new List<CrossPromoData> ();
+            List<CrossPromoData> filteredCrossPromoData = new List<CrossPromoData> ();
             for (int i = 0; i < crossPromoUserData.localCrossPromoData.Count; i++)
             {
                 CrossPromoData cpData = crossPromoUserData.localCrossPromoData[i];
@@ -531,18 +531,18 @@ namespace BrataRen.Framework.Services.CrossPromo
                             continue;
                         }
                     }
-                    filteredRemoteCrossPromoData.Add(cpData);
+                    filteredCrossPromoData.Add(cpData);
                 }
             }
 
-            if (filteredRemoteCrossPromoData.Count == 0)
+            if (filteredCrossPromoData.Count == 0)
             {
                 return null;
             }
 
             System.Random random = new System.Random();
-            int randIndex = random.Next (0, filteredRemoteCrossPromoData.Count);
-            return filteredRemoteCrossPromoData[randIndex];
+            int randIndex = random.Next (0, filteredCrossPromoData.Count);
+            return filteredCrossPromoData[randIndex];
         }
 
         #endregion
