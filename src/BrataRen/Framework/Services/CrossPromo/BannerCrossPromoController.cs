@@ -30,30 +30,30 @@ namespace BrataRen.Framework.Services.CrossPromo {
         /// into canvas units, then pins it to the top or bottom centre.
         /// </summary>
         private void AdjustBannerSizeAndPosition(bool i_isTablet, BannerPosition i_bannerPosition) {
-            Vector2 defaultPhoneSize = new Vector2(320, 50);
+            Vector2 defaultBannerSize = new Vector2(320, 50);
             renderTex = phoneRenderTex;
             if (i_isTablet) {
                 renderTex = tabletRenderTex;
-                defaultPhoneSize = new Vector2(728, 90);
+                defaultBannerSize = new Vector2(728, 90);
             }
 
             // Canvas height in screen pixels; dividing by Screen.height later converts pixel sizes
             // into canvas units.
             float referenceResolutionHeight = GetComponentInParent<CanvasScaler>().scaleFactor * GetComponentInParent<CanvasScaler>().referenceResolution.y;
-            float referenceOwdth = defaultPhoneSize.x;
+            float referenceWidth = defaultBannerSize.x;
 
             float screenWidth = Screen.width;
 
             // Example: a 1080 px wide phone gives 1080 / 320 = 3.375, so the base 50 px height
             // becomes 168.75 px before canvas conversion.
-            float bannerScaleFactor = screenWidth / referenceOwdth;
+            float bannerScaleFactor = screenWidth / referenceWidth;
             // The floor of 0.1 keeps the banner from collapsing on very narrow or zero-width
             // screens.
             if (bannerScaleFactor < 0.1)
                 bannerScaleFactor = 0.1f;
             Vector3 bannerScale = Vector3.one * bannerScaleFactor * referenceResolutionHeight / Screen.height;
 
-            promoRawImage.GetComponent<RectTransform>().sizeDelta = new Vector2(defaultPhoneSize.x * bannerScale.x, defaultPhoneSize.y * bannerScale.y);
+            promoRawImage.GetComponent<RectTransform>().sizeDelta = new Vector2(defaultBannerSize.x * bannerScale.x, defaultBannerSize.y * bannerScale.y);
 
             // Height is capped at 170 canvas units; scaling the whole vector keeps the aspect
             // ratio, e.g. 340x200 becomes 289x170.
