@@ -27,11 +27,11 @@ namespace BrataRen.Framework.Services
 		/// </summary>
 		void LoadTutorialData ()
 		{
-			TextAsset textAsset = Resources.Load<TextAsset>("TutorialData/tutorialSteps");
-			tutorialStepData = JsonConvert.DeserializeObject<TutorialStepData[]>(textAsset.text);
+			TextAsset stepsTextAsset = Resources.Load<TextAsset>("TutorialData/tutorialSteps");
+			tutorialStepData = JsonConvert.DeserializeObject<TutorialStepData[]>(stepsTextAsset.text);
 
-			TextAsset textAsset2 = Resources.Load<TextAsset>("TutorialData/tutorialEvents");
-			tutorialEventData = JsonConvert.DeserializeObject<TutorialEventData[]>(textAsset2.text);
+			TextAsset eventsTextAsset = Resources.Load<TextAsset>("TutorialData/tutorialEvents");
+			tutorialEventData = JsonConvert.DeserializeObject<TutorialEventData[]>(eventsTextAsset.text);
 		}
 
 		public TutorialStepData[] GetTutorialStepDatas () {
