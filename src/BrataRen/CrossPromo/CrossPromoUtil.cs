@@ -21,8 +21,7 @@ namespace BrataRen.CrossPromo {
             // Everything before the first dot is the Resources path, so a url containing other
             // dots maps to a truncated path.
             string[] splittedUrl = i_creativeUrl.Split('.');
-            string fileNameWithoutExtension = splittedUrl[0];
-            return fileNameWithoutExtension;
+            return splittedUrl[0];
         }
 
         internal static bool DoesCreativeResourceExist(string i_creativeUrl) {
@@ -50,14 +49,12 @@ namespace BrataRen.CrossPromo {
             // The extension is the text after the last dot of the last path segment; with no dot
             // the whole name is compared.
             string[] resourceNameWithExtensionSplit = splittedUrl[splittedUrl.Length - 1].Split('.');
-            string extension = resourceNameWithExtensionSplit[resourceNameWithExtensionSplit.Length - 1];
-            return extension;
+            return resourceNameWithExtensionSplit[resourceNameWithExtensionSplit.Length - 1];
         }
 
         private static string GetCreativeNameWithExtension(string i_creativeUrl) {
             string[] splittedUrl = i_creativeUrl.Split('/');
-            string resourceNameWithExtension = splittedUrl[splittedUrl.Length - 1];
-            return resourceNameWithExtension;
+            return splittedUrl[splittedUrl.Length - 1];
         }
 
         public static CreativeType GetCreativeType(string i_creativeUrl) {
@@ -110,8 +107,7 @@ namespace BrataRen.CrossPromo {
         }
 
         private static float getTabletDiagonalInchesLimitRatio() {
-            float tabHeightThreshold = 6f;
-            return tabHeightThreshold;
+            return 6f;
         }
 
         internal static bool IsTablet() {
@@ -125,8 +121,7 @@ namespace BrataRen.CrossPromo {
         }
 
         internal static bool IsPhoneX() {
-            bool isPhoneX = GGDeviceInfo.IsPhoneX();
-            return isPhoneX;
+            return GGDeviceInfo.IsPhoneX();
         }
     }
 }

@@ -41,8 +41,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			// Old listeners are cleared first so a repeated show never fires several store opens
 			// per tap.
 			download.onClick.RemoveAllListeners();
-			UnityEngine.Events.UnityAction action = GetButttonActionForCPData();
-			download.onClick.AddListener(action);
+			download.onClick.AddListener(GetButttonActionForCPData());
 
 			// Clearing the render texture keeps the previous video's last frame from flashing
 			// before the new one starts.

@@ -25,8 +25,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			analyticsSendEventCallback = i_analyticsSendEventCallback;
 
 			download.onClick.RemoveAllListeners();
-			UnityEngine.Events.UnityAction action = GetButttonActionForCPData();
-			download.onClick.AddListener(action);
+			download.onClick.AddListener(GetButttonActionForCPData());
 			gameObject.SetActive(true);
 			if(analyticsSendEventCallback != null) {
 				// Only the reported copy is retagged, so the stored data keeps its own type for
