@@ -41,7 +41,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			// Old listeners are cleared first so a repeated show never fires several store opens
 			// per tap.
 			download.onClick.RemoveAllListeners();
-			download.onClick.AddListener(GetButttonActionForCPData());
+			download.onClick.AddListener(GetButtonActionForCPData());
 
 			// Clearing the render texture keeps the previous video's last frame from flashing
 			// before the new one starts.
@@ -95,7 +95,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			}
 		}
 
-		protected virtual UnityEngine.Events.UnityAction GetButttonActionForCPData() {
+		protected virtual UnityEngine.Events.UnityAction GetButtonActionForCPData() {
 			return () => {
 
 				// Banners stay live after a tap; other kinds stop video and drop their listener so

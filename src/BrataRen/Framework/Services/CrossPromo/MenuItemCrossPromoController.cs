@@ -25,7 +25,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			analyticsSendEventCallback = i_analyticsSendEventCallback;
 
 			download.onClick.RemoveAllListeners();
-			download.onClick.AddListener(GetButttonActionForCPData());
+			download.onClick.AddListener(GetButtonActionForCPData());
 			gameObject.SetActive(true);
 			if(analyticsSendEventCallback != null) {
 				// Only the reported copy is retagged, so the stored data keeps its own type for
@@ -50,7 +50,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 			}
 		}
 
-		protected override UnityEngine.Events.UnityAction GetButttonActionForCPData() {
+		protected override UnityEngine.Events.UnityAction GetButtonActionForCPData() {
 			return () => {
 				if(analyticsSendEventCallback != null) {
 					CrossPromoData param_cpData = new CrossPromoData(cpData);
