@@ -106,13 +106,13 @@ namespace BrataRen.CrossPromo {
             return Screen.width * dp;
         }
 
-        private static float getTabletDiagonalInchesLimitRatio() {
+        private static float getTabletDiagonalInchesLimit() {
             return 6f;
         }
 
         internal static bool IsTablet() {
             bool isTablet = false;
-            if (getDeviceDiagonalSizeInInches() > getTabletDiagonalInchesLimitRatio()) {
+            if (getDeviceDiagonalSizeInInches() > getTabletDiagonalInchesLimit()) {
                 // Counts as a tablet only above 6 inches diagonal and with at least 728 dp of
                 // width, the tablet banner's base width.
                 isTablet = getCanvasWidth() >= 728;
