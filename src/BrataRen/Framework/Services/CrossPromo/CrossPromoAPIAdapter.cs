@@ -249,11 +249,11 @@ namespace BrataRen.Framework.Services.CrossPromo
             platform = CrossPromoServiceConsts.API.ANDROID_FOLDER_NAME;
 
             // Dots in the bundle identifier become underscores, e.g. "com.a.b" becomes "com_a_b".
-            string[] arr = BrataRen.Framework.Core.AppSettings.bundleIdentifier.Split ('.');
-            string bid = arr[0];
-            for (int i = 1; i < arr.Length; i++)
+            string[] bundleIdParts = BrataRen.Framework.Core.AppSettings.bundleIdentifier.Split ('.');
+            string bid = bundleIdParts[0];
+            for (int i = 1; i < bundleIdParts.Length; i++)
             {
-                bid = bid + "_" + arr[i];
+                bid = bid + "_" + bundleIdParts[i];
             }
 
             switch (BrataRen.Framework.Core.App.GGApp.Environment)
