@@ -1,62 +1,50 @@
-using Newtonsoft.Json;
+using UnityEngine;
 
-namespace BrataRen.Framework.Services.CrossPromo
-{
-    /// <summary>
-    /// Shared campaign fields for requests. The JSON names "camapignId" and "camapignName" are the
-    /// wire keys, so renaming them changes the serialized form.
-    /// </summary>
-    internal abstract class BaseRequest
-    {
-        [JsonProperty (PropertyName = "type")]
-        public CrossPromoType CrossPromoType;
+namespace BrataRen.Framework.Services.CrossPromo {
+	/// <summary>
+	/// Describes one promo creative and where its tap leads.
+	/// </summary>
+	public class CrossPromoData : System.IEquatable<CrossPromoData> {
+		public CrossPromoType type;
+		public string appTitle;
+		public string campaignId;
+		public string campaignName;
+		public string creativeUrl;
+		public string creativeId;
 
-        [JsonProperty (PropertyName = "appTitle")]
-        public string AppTitle;
+		public CrossPromoData(CrossPromoType i_type, string i_appTitle, string i_campaignId, string i_campaignName, string i_creativeUrl, string i_creativeId) {
+			type = i_type;
+			appTitle = i_appTitle;
+			campaignId = i_campaignId;
+			campaignName = i_campaignName;
+			creativeUrl = i_creativeUrl;
+			creativeId = i_creativeId;
+		}
 
-        [JsonProperty (PropertyName = "camapignId")]
-        public string CampaignID;
+		public CrossPromoData(CrossPromoData otherData) {
+			type = otherData.type;
+			appTitle = otherData.appTitle;
+			campaignId = otherData.campaignId;
+			campaignName = otherData.campaignName;
+			creativeUrl = otherData.creativeUrl;
+			creativeId = otherData.creativeId;
+		}
 
-        [JsonProperty (PropertyName = "camapignName")]
-        public string CampaignName;
+		public CrossPromoData() {
+		}
 
-        protected BaseRequest ()
-        {
+		/// <summary>
+		/// campaignName is left out of equality, so two entries differing only in name compare
+		/// equal.
+		/// </summary>
+		public bool Equals(CrossPromoData other) {
+			return other == null ? false : (
+				this.appTitle == other.appTitle &&
+				this.type == other.type &&
+				this.campaignId == other.campaignId &&
+				this.creativeId == other.creativeId &&
+				this.creativeUrl == other.creativeUrl);
+		}
 
-        }
-
-        protected BaseRequest (CrossPromoType i_crossPromoType, string i_appTitle, string i_campaignId, string i_campaignName)
-        {
-            CrossPromoType = i_crossPromoType;
-            AppTitle = i_appTitle;
-            CampaignID = i_campaignId;
-            CampaignName = i_campaignName;
-        }
-    }
-
-    /// <summary>
-    /// Identifies one creative to download. The adapter uses CreativeURL as the endpoint and
-    /// CampaignID with CreativeID to build the local file path.
-    /// </summary>
-    internal class DownloadCreativeRequest : BaseRequest
-    {
-        [JsonProperty (PropertyName = "creativeUrl")]
-        public string CreativeURL;
-
-        [JsonProperty (PropertyName = "creativeId")]
-        public string CreativeID;
-
-        /// <summary>
-        /// The parameterless constructor is kept private so only the JSON serializer can create an
-        /// empty instance.
-        /// </summary>
-        private DownloadCreativeRequest () : base (){}
-
-        public DownloadCreativeRequest (CrossPromoType i_crossPromoType, string i_appTitle, string i_campaignId, string i_creativeUrl, string i_creativeId, string i_campaignName) : base
-        (i_crossPromoType, i_appTitle, i_campaignId, i_campaignName)
-        {
-            CreativeURL = i_creativeUrl;
-            CreativeID = i_creativeId;
-        }
-    }
+	}
 }
