@@ -7,24 +7,24 @@ public static class FlagsHelper
     public static bool HasFlag<T>(T flags, T flag)
         where T : struct
     {
-        int num = (int)(object)flags;
-        int num2 = (int)(object)flag;
-        return (num & num2) != 0;
+        int flagsValue = (int)(object)flags;
+        int flagValue = (int)(object)flag;
+        return (flagsValue & flagValue) != 0;
     }
 
     public static void AddFlag<T>(ref T flags, T flag)
         where T : struct
     {
-        int num = (int)(object)flags;
-        int num2 = (int)(object)flag;
-        flags = (T)(object)(num | num2);
+        int flagsValue = (int)(object)flags;
+        int flagValue = (int)(object)flag;
+        flags = (T)(object)(flagsValue | flagValue);
     }
 
     public static void RemoveFlag<T>(ref T flags, T flag)
         where T : struct
     {
-        int num = (int)(object)flags;
-        int num2 = (int)(object)flag;
-        flags = (T)(object)(num & (~num2));
+        int flagsValue = (int)(object)flags;
+        int flagValue = (int)(object)flag;
+        flags = (T)(object)(flagsValue & (~flagValue));
     }
 }
