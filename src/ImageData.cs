@@ -4,13 +4,13 @@ using System;
 public class ImageData
 {
 	public string imageName;
-	public TransfomData imageTransform;
+	public TransformData imageTransform;
 
 	public float rotationZ;
 
 	public ImageData()
 	{
-		imageTransform = new TransfomData();
+		imageTransform = new TransformData();
 	}
 
 	/// <summary>
@@ -20,7 +20,7 @@ public class ImageData
 	public ImageData ShallowCopy()
 	{
 		ImageData copy = (ImageData)this.MemberwiseClone();
-		copy.imageTransform = new TransfomData();
+		copy.imageTransform = new TransformData();
 		copy.imageTransform = this.imageTransform.ShallowCopy(); 
 		return copy;
 	}

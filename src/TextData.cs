@@ -3,13 +3,13 @@ using System;
 [Serializable]
 public class TextData {
 	public string textString;
-	public TransfomData textTransform;
+	public TransformData textTransform;
 
 	public float fontSize;
 
 	public TextData()
 	{
-		textTransform = new TransfomData();
+		textTransform = new TransformData();
 	}
 
 	/// <summary>
@@ -19,7 +19,7 @@ public class TextData {
 	public TextData ShallowCopy()
 	{
 		TextData copy = (TextData)this.MemberwiseClone();
-		copy.textTransform = new TransfomData();
+		copy.textTransform = new TransformData();
 		copy.textTransform = this.textTransform.ShallowCopy(); 
 		return copy;
 	}

@@ -8,22 +8,22 @@ public class TutorialStepData {
 	public bool isGamePaused;
 
 	public bool isNextButtonActive;
-	public TransfomData nbTransform;
+	public TransformData nbTransform;
 	public float nbShowDelay;
 
 	public bool isDialogue;
-	public TransfomData dTransform;
+	public TransformData dTransform;
 
 	public bool isHighlight;
 	public BrataRen.Tutorial.HighlightType hlType;
-	public TransfomData hlTransform;
+	public TransformData hlTransform;
 
 	public TextData[] textDatas;
 	public ImageData[] imageDatas;
 
 	public bool isHandActive;
 	public BrataRen.Tutorial.AnimationType handAnimType;
-	public TransfomData handTransform;
+	public TransformData handTransform;
 	public float handAnimDuration;
 	public float handStartX, handStartY, handEndX, handEndY;
 
@@ -43,10 +43,10 @@ public class TutorialStepData {
 	public NodeData nodeData;
 
 	public TutorialStepData () {
-		nbTransform = new TransfomData ();
-		dTransform = new TransfomData ();
-		hlTransform = new TransfomData ();
-		handTransform = new TransfomData ();
+		nbTransform = new TransformData ();
+		dTransform = new TransformData ();
+		hlTransform = new TransformData ();
+		handTransform = new TransformData ();
 		tImageData = new ImageData ();
 		nodeData = new NodeData ();
 	}

@@ -1,14 +1,14 @@
 using System;
 
 [Serializable]
-public class TransfomData {
+public class TransformData {
 	public float positionX, positionY;
 	public float sizeX, sizeY;
 	public float anchorMaxX, anchorMaxY;
 	public float anchorMinX, anchorMinY;
 	public float pivotX, pivotY;
 
-	public TransfomData()
+	public TransformData()
 	{
 		
 	}
@@ -16,9 +16,9 @@ public class TransfomData {
 	/// <summary>
 	/// Every field is a float, so the memberwise copy is fully independent.
 	/// </summary>
-	public TransfomData ShallowCopy()
+	public TransformData ShallowCopy()
 	{
-		TransfomData copy = (TransfomData)this.MemberwiseClone();
+		TransformData copy = (TransformData)this.MemberwiseClone();
 		return copy;
 	}
 }
