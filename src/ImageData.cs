@@ -20,7 +20,6 @@ public class ImageData
 	public ImageData ShallowCopy()
 	{
 		ImageData copy = (ImageData)this.MemberwiseClone();
-		copy.imageTransform = new TransformData();
 		copy.imageTransform = this.imageTransform.ShallowCopy(); 
 		return copy;
 	}

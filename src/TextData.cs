@@ -19,7 +19,6 @@ public class TextData {
 	public TextData ShallowCopy()
 	{
 		TextData copy = (TextData)this.MemberwiseClone();
-		copy.textTransform = new TransformData();
 		copy.textTransform = this.textTransform.ShallowCopy(); 
 		return copy;
 	}
