@@ -72,22 +72,22 @@ public class AnimateLightBeam : MonoBehaviour
         {
             float time = animDuration / 2;
 
-            Vector3 startRotation = new Vector3(imageToAnimate.transform.localScale.x,
+            Vector3 startScale = new Vector3(imageToAnimate.transform.localScale.x,
                                             imageToAnimate.transform.localScale.y,
                                             imageToAnimate.transform.localScale.z);
 
-            Vector3 endRotation = new Vector3(1.3f,1.3f,1);
+            Vector3 endScale = new Vector3(1.3f,1.3f,1);
 
             if (imageToAnimate.transform.localScale.x>1)
             {
-                endRotation = Vector3.one;
+                endScale = Vector3.one;
             }
 
 
             while (time > 0.0f)
             {
                 time -= Time.deltaTime;
-                imageToAnimate.transform.localScale = Vector3.Lerp(endRotation, startRotation, time / (animDuration / 2));                
+                imageToAnimate.transform.localScale = Vector3.Lerp(endScale, startScale, time / (animDuration / 2));                
                 yield return null;
             }
         }
