@@ -38,7 +38,7 @@ public static class GameServices {
         // Added before GGApp.Init so the completion event is caught even if Init raises it at
         // once.
         EventDispatcher.AddEventListener("ggapp-init-complete",
-            new BrataRen.Framework.Core.EventSystem.EventDispatcher.EventDispatchAction(InitGGAppCallback), true);
+            InitGGAppCallback, true);
         GGApp.Init(new GGAppConfig(Constants.AppConfig.APPLICATION_ID,
                 OnABRegisterSuccess,
                 OnABRegisterFail,
