@@ -4,13 +4,13 @@ using System;
 public class ImageData
 {
 	public string imageName;
-	public TransformData imageTransform;
+	public TransfomData imageTransform;
 
 	public float rotationZ;
 
 	public ImageData()
 	{
-		imageTransform = new TransformData();
+		imageTransform = new TransfomData();
 	}
 
 	/// <summary>

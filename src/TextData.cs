@@ -3,13 +3,13 @@ using System;
 [Serializable]
 public class TextData {
 	public string textString;
-	public TransformData textTransform;
+	public TransfomData textTransform;
 
 	public float fontSize;
 
 	public TextData()
 	{
-		textTransform = new TransformData();
+		textTransform = new TransfomData();
 	}
 
 	/// <summary>

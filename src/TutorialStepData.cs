@@ -8,22 +8,22 @@ public class TutorialStepData {
 	public bool isGamePaused;
 
 	public bool isNextButtonActive;
-	public TransformData nbTransform;
+	public TransfomData nbTransform;
 	public float nbShowDelay;
 
 	public bool isDialogue;
-	public TransformData dTransform;
+	public TransfomData dTransform;
 
 	public bool isHighlight;
 	public BrataRen.Tutorial.HighlightType hlType;
-	public TransformData hlTransform;
+	public TransfomData hlTransform;
 
 	public TextData[] textDatas;
 	public ImageData[] imageDatas;
 
 	public bool isHandActive;
 	public BrataRen.Tutorial.AnimationType handAnimType;
-	public TransformData handTransform;
+	public TransfomData handTransform;
 	public float handAnimDuration;
 	public float handStartX, handStartY, handEndX, handEndY;
 
@@ -43,10 +43,10 @@ public class TutorialStepData {
 	public NodeData nodeData;
 
 	public TutorialStepData () {
-		nbTransform = new TransformData ();
-		dTransform = new TransformData ();
-		hlTransform = new TransformData ();
-		handTransform = new TransformData ();
+		nbTransform = new TransfomData ();
+		dTransform = new TransfomData ();
+		hlTransform = new TransfomData ();
+		handTransform = new TransfomData ();
 		tImageData = new ImageData ();
 		nodeData = new NodeData ();
 	}

@@ -1,14 +1,14 @@
 using System;
 
 [Serializable]
-public class TransformData {
+public class TransfomData {
 	public float positionX, positionY;
 	public float sizeX, sizeY;
 	public float anchorMaxX, anchorMaxY;
 	public float anchorMinX, anchorMinY;
 	public float pivotX, pivotY;
 
-	public TransformData()
+	public TransfomData()
 	{
 		
 	}
@@ -16,9 +16,9 @@ public class TransformData {
 	/// <summary>
 	/// Every field is a float, so the memberwise copy is fully independent.
 	/// </summary>
-	public TransformData ShallowCopy()
+	public TransfomData ShallowCopy()
 	{
-		TransformData copy = (TransformData)this.MemberwiseClone();
+		TransfomData copy = (TransfomData)this.MemberwiseClone();
 		return copy;
 	}
 }
