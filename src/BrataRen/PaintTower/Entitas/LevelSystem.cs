@@ -1,6 +1,5 @@
 using Entitas;
 using BrataRen.PaintTower.Loading;
-using SBS.Tiles;
 using System.Collections.Generic;
 using UnityEngine;
 
