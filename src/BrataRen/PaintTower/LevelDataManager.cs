@@ -20,7 +20,7 @@ namespace BrataRen.PaintTower
 
         public void Awake()
         {
-            this.LoadTowerData();
+            this.LoadLevelDatas();
         }
 
         public void Start()
@@ -31,7 +31,7 @@ namespace BrataRen.PaintTower
 
         #region INITIALIZERS
 
-        public void LoadTowerData()
+        public void LoadLevelDatas()
         {
             if (!GameServices.DB.HasKey("levels"))
             {
