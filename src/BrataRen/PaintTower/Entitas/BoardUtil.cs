@@ -17,10 +17,10 @@ namespace BrataRen.PaintTower.Entitas
         {
             // Cell x maps to its centre; for example with a 10-unit board x 0 gives 2*0 + 1 - 5 =
             // -4.
-            var xPos = (2.0f * position.x) + 1.0f - (GetBoardWidth() * 0.5f);
+            var xPos = (GRID_CELL_SIZE * position.x) + 1.0f - (GetBoardWidth() * 0.5f);
             // Rows sit 10 units below the camera; with the camera at 0 and a 6-unit board, row 0
             // gives 1 - 3 - 10 = -12.
-            var yPos = (2.0f * position.y) + 1.0f - (GetBoardHeight() * 0.5f) - 10 + Camera.main.transform.position.y;
+            var yPos = (GRID_CELL_SIZE * position.y) + 1.0f - (GetBoardHeight() * 0.5f) - 10 + Camera.main.transform.position.y;
             return new Vector3(xPos, yPos, 0);
         }
 
@@ -28,8 +28,8 @@ namespace BrataRen.PaintTower.Entitas
         {
             // Inverse of GetWorldPositionOfGridIndex, using the cell's bottom-left edge; the int
             // cast rounds toward zero, so points just left of or below the grid still give 0.
-            var xPos = (position.x + (GetBoardWidth() * 0.5f)) / 2.0f;
-            var yPos = (position.y + (GetBoardHeight() * 0.5f) + 10 - Camera.main.transform.position.y) / 2.0f;
+            var xPos = (position.x + (GetBoardWidth() * 0.5f)) / GRID_CELL_SIZE;
+            var yPos = (position.y + (GetBoardHeight() * 0.5f) + 10 - Camera.main.transform.position.y) / GRID_CELL_SIZE;
             return new IntVector2((int)xPos, (int)yPos);
         }
 
