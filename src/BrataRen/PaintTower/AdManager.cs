@@ -491,15 +491,15 @@ namespace BrataRen.PaintTower
 
         private string LogAdEventData(AdEventData adEventData)
         {
-            string gameModeLog = adEventData.adUnitInfo + "; " + adEventData.networkName + "\n";
+            string log = adEventData.adUnitInfo + "; " + adEventData.networkName + "\n";
             if (adEventData.networkData != null)
             {
                 foreach (KeyValuePair<string, object> entry in adEventData.networkData)
                 {
-                    gameModeLog += entry.Key + ": " + entry.Value;
+                    log += entry.Key + ": " + entry.Value;
                 }
             }
-            return gameModeLog;
+            return log;
         }
 
         #endregion OTHER METHODS

@@ -116,10 +116,10 @@ namespace BrataRen.PaintTower
 					showedCount++;
 				}
 
-				float screenRightBoundary = Util.GetBottomXBoundaryOfMainCamera ();
+				float screenLeftBoundary = Util.GetBottomXBoundaryOfMainCamera ();
 				// Parks the line off screen to the right, below its old height, for its next
 				// appearance.
-				transform.position = new Vector3 (12.5f + screenRightBoundary, transform.position.y - starInterval, 0f);
+				transform.position = new Vector3 (12.5f + screenLeftBoundary, transform.position.y - starInterval, 0f);
 				isCollidedWithPiece = false;
 			}
 		}

@@ -161,8 +161,8 @@ namespace BrataRen.PaintTower
 				// In level mode the spacing is ten times the level star constant, e.g. constant 3
 				// moves the line 30 units.
 				float starInterval = pool.hasLevel ? 10f * LevelUtil.GetLevelStarConstant(pool.level.levelId) : 10f;
-				float screenRightBoundary = Util.GetBottomXBoundaryOfMainCamera ();
-				Vector3 newPosition = new Vector3 (12.5f + screenRightBoundary, this.transform.position.y - starInterval, 0f);
+				float screenLeftBoundary = Util.GetBottomXBoundaryOfMainCamera ();
+				Vector3 newPosition = new Vector3 (12.5f + screenLeftBoundary, this.transform.position.y - starInterval, 0f);
 				this.transform.position = newPosition;
 
 				GameServices.TowerDataManager.SetLinePosition (this.transform.position.y);

@@ -83,12 +83,12 @@ namespace BrataRen.PaintTower {
 				SetCollided(true);
 				GameServices.Audio.PlayEffect(AudioUtil.GetRandomBlockHit(), 1f, 1f, false);
 
-				float isMinYRelativePos = GetColliderBoundMinYPos();
+				float pieceMinY = GetColliderBoundMinYPos();
 				Bounds towerBounds = Main.Instance.GetPieceBaseGameObject().GetComponentInChildren<Collider2D>().bounds;
 				float towerMinYPos = towerBounds.min.y;
 				// Height grows downward from the base: base min y minus the combined bounds min y,
 				// e.g. 2 - (-3) = 5.
-				float towerHeight = towerMinYPos - isMinYRelativePos;
+				float towerHeight = towerMinYPos - pieceMinY;
 
 				// Height only ever increases, so a piece landing lower than the current top
 				// changes nothing.
@@ -100,7 +100,7 @@ namespace BrataRen.PaintTower {
 						// The floating bonus shows five times the multiplier, e.g. multiplier 3
 						// shows "+15".
 						string scorePrefix = "+" + GameServices.ScoreManager.ScoreMultiplier * 5;
-            Vector3? pos = new Vector3(0, isMinYRelativePos - 1, 0);
+            Vector3? pos = new Vector3(0, pieceMinY - 1, 0);
             FloatingTextMeshManager.CreateFloatingText(scorePrefix, pos, 1f, null, 1.5f, null, null, null, null, TextAlignmentOptions.Center, false, false);
           }
         }

@@ -43,8 +43,8 @@ namespace BrataRen.PaintTower.Entitas
             pool.ReplaceTowerHeight(GameServices.TowerDataManager.GetTowerHeight());
 
             // 베이스 색상 설정
-            var geBase = Main.Instance.GetPieceBaseGameObject();
-            geBase.transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(141, 198, 63, 255);
+            var pieceBase = Main.Instance.GetPieceBaseGameObject();
+            pieceBase.transform.GetChild(0).GetComponent<SpriteRenderer>().color = new Color32(141, 198, 63, 255);
             
             Util.DelayedCall(0.2f, () =>
             {

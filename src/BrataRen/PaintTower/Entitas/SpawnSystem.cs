@@ -34,8 +34,8 @@ namespace BrataRen.PaintTower.Entitas {
                     // Animation is flagged running until the piece is placed.
                     GameServices.AnimationManager.SetAnimationRunningState(true);
                     // Random.Range with ints excludes the upper bound, so the count is 1 to 10.
-                    int powerupCounter = Random.Range(1, 11);
-                    pool.ReplacePieceCount(powerupCounter);
+                    int nextPieceCount = Random.Range(1, 11);
+                    pool.ReplacePieceCount(nextPieceCount);
                     pool.ReplaceBoardPieceColor(new HSBColor(PieceColorUtil.GetPieceColor(GameServices.TowerDataManager.GetPieceColorIndex())));
                     GameServices.TowerDataManager.UpdatePieceColorData();
                     GameServices.TowerDataManager.AddPieceToData(entity.piece);
