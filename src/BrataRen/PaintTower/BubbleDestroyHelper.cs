@@ -26,7 +26,6 @@ namespace BrataRen.PaintTower
 
         private IEnumerator LerpScale(float time, Vector3 targetScale)
         {
-            var parent = transform.parent;
             Vector3 originalScale = transform.localScale;
             float originalTime = time;
             while (time > 0.0f)
