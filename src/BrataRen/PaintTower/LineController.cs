@@ -160,7 +160,7 @@ namespace BrataRen.PaintTower
 			if (isCollidedWithPiece) {
 				// In level mode the spacing is ten times the level star constant, e.g. constant 3
 				// moves the line 30 units.
-				float starInterval = pool.hasLevel ? 10f * LevelUtil.GetLevelStarConstant(pool.level.levelId) : 10f;
+				float starInterval = pool.hasLevel ? Constants.Gameplay.LINE_SPACING * LevelUtil.GetLevelStarConstant(pool.level.levelId) : Constants.Gameplay.LINE_SPACING;
 				float screenLeftBoundary = Util.GetBottomXBoundaryOfMainCamera ();
 				Vector3 newPosition = new Vector3 (12.5f + screenLeftBoundary, this.transform.position.y - starInterval, 0f);
 				this.transform.position = newPosition;

@@ -53,7 +53,7 @@ namespace BrataRen.PaintTower {
 					// A piece 22 or more units above the camera is dropped from the game; in
 					// single mode it is also removed from saved tower data so a reload does not
 					// restore it.
-					if((transform.position.y - Camera.main.transform.position.y) >= 22) {
+					if((transform.position.y - Camera.main.transform.position.y) >= Constants.Gameplay.REMOVE_Y_LIMIT) {
 						if (GameMode.SINGLE.Equals(Main.Instance.GetGameMode())) {
 							GameServices.TowerDataManager.RemovePieceFromData(entity.piece);
 						}
@@ -155,7 +155,7 @@ namespace BrataRen.PaintTower {
 		void CheckBodyTypeAndEndCondition() {
 			// Pieces 17 or more units above the camera are frozen; if one is still moving up
 			// faster than 5 units/s the game ends.
-			if(transform.position.y - Camera.main.transform.position.y >= 17) {
+			if(transform.position.y - Camera.main.transform.position.y >= Constants.Gameplay.STATIC_Y_LIMIT) {
 				if(GetComponent<Rigidbody2D>().velocity.y > 5) {
 					Pools.sharedInstance.game.ReplaceGameOver(false);
 				}

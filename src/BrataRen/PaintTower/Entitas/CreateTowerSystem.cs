@@ -59,7 +59,7 @@ namespace BrataRen.PaintTower.Entitas
             var towerGo = Main.Instance.GetTowerGameObject();
             
             // With the camera at y 0 the game base sits at y 13.
-            var gameBasePosition = new Vector3(0, 13 + Camera.main.transform.position.y, 0);
+            var gameBasePosition = new Vector3(0, Constants.Gameplay.GAME_BASE_Y + Camera.main.transform.position.y, 0);
             // 타워 뷰 초기화
             var towerViewEntity = pool.CreateView(
                 AssetLoadingType.IMMEDIATE,
@@ -84,7 +84,7 @@ namespace BrataRen.PaintTower.Entitas
             }
             
             var bottomXBoundary = Util.GetBottomXBoundaryOfMainCamera();
-            var positionY = -1.9f;
+            var positionY = Constants.Gameplay.LINE_Y;
             var linePosition = new Vector3(12.5f + bottomXBoundary, positionY, 0);
             // 레벨이 있다면 별 상수에 따라 라인 위치 설정
             if (pool.hasLevel)
@@ -109,7 +109,7 @@ namespace BrataRen.PaintTower.Entitas
                 }
                 // Each remaining star step lowers the line by 10 units; for example a constant of
                 // 3 gives 2 steps and a line y of -1.9 - 20 = -21.9.
-                positionY -= 10.0f * starConstant;
+                positionY -= Constants.Gameplay.LINE_SPACING * starConstant;
             }
             // The reward zone keeps the first line position, and the real line gets the lowered
             // one.
@@ -199,7 +199,7 @@ namespace BrataRen.PaintTower.Entitas
 
             var pieceBaseGO = Main.Instance.GetPieceBaseGameObject();
             // The piece base sits at y 11, or at y 10 on iPhone X.
-            var pieceBasePosition = new Vector3(0, 11, 0);
+            var pieceBasePosition = new Vector3(0, Constants.Gameplay.BASE_Y, 0);
 
             if (IPhoneXUtil.IsIphoneX())
             {

@@ -13,7 +13,7 @@ namespace BrataRen.PaintTower.Entitas
         public static float GetTowerHeightLimit()
         {
             // Height limit for resetting the game; iPhone X lowers it by 0.98, to 4.9.
-            var topHeight = 5.88f;
+            var topHeight = Constants.Gameplay.TOWER_HEIGHT_LIMIT;
             // if Iphone X, Adjust
             if (IPhoneXUtil.IsIphoneX())
             {
