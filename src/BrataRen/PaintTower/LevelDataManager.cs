@@ -51,7 +51,7 @@ namespace BrataRen.PaintTower
         {
             ld = new Dictionary<int, LevelData>();
             // Fresh data holds levels 1 to 99, and only level 1 starts unlocked.
-            for (int i = 1; i < 100; i++)
+            for (int i = 1; i < Constants.Gameplay.LEVEL_COUNT; i++)
             {
                 LevelData fresh = new LevelData {levelId = i, isUnlocked = i == 1, starCount = 0};
                 ld.Add(fresh.levelId, fresh);

@@ -68,7 +68,7 @@ namespace BrataRen.PaintTower
             this.scoreDB = 0;
             // Random.Range with ints excludes the maximum, so this gives 1 to 10, while the other
             // resets give 1 to 8.
-            this.pieceCountDB = UnityEngine.Random.Range(1, 11);
+            this.pieceCountDB = UnityEngine.Random.Range(1, Constants.Gameplay.PIECE_COUNT_LIMIT);
             this.scoreMultiplierDB = 1;
 
             this.SetScoreAction();

@@ -21,7 +21,7 @@ namespace BrataRen.PaintTower.Entitas{
                 Debug.Log("Level system executed");
                 GameServices.LevelDataManager.PopulateLevelData();
                 // Only exactly three stars counts as level complete.
-                if (e.level.starCount == 3) {
+                if (e.level.starCount == Constants.Gameplay.LEVEL_STAR) {
                     float topYCameraBoundary = Util.GetTopYBoundaryOfMainCamera();
                     // Text and two confetti views sit at fixed offsets below the camera's top
                     // edge, so they follow the scrolled view.

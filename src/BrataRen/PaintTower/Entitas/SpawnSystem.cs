@@ -34,7 +34,7 @@ namespace BrataRen.PaintTower.Entitas {
                     // Animation is flagged running until the piece is placed.
                     GameServices.AnimationManager.SetAnimationRunningState(true);
                     // Random.Range with ints excludes the upper bound, so the count is 1 to 10.
-                    int nextPieceCount = Random.Range(1, 11);
+                    int nextPieceCount = Random.Range(1, Constants.Gameplay.PIECE_COUNT_LIMIT);
                     pool.ReplacePieceCount(nextPieceCount);
                     pool.ReplaceBoardPieceColor(new HSBColor(PieceColorUtil.GetPieceColor(GameServices.TowerDataManager.GetPieceColorIndex())));
                     GameServices.TowerDataManager.UpdatePieceColorData();
