@@ -21,7 +21,7 @@ namespace BrataRen.PaintTower
             SceneAttachment.AttachCoroutine(LerpScale(0.2f, Vector3.zero));
             // Unscaled time is used for both the shrink and the 3-second delay, so a time scale of
             // 0 does not stall destruction.
-            Util.RealTimeDelayedCall(3f, onComplete);
+            Util.RealTimeDelayedCall(Constants.Animation.BUBBLE_REMOVE_DURATION, onComplete);
         }
 
         private IEnumerator LerpScale(float time, Vector3 targetScale)

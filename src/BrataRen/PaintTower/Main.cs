@@ -460,7 +460,7 @@ namespace BrataRen.PaintTower {
     private bool IsAppRateWillReveal() {
       // From game index 57 onward an unrated app reveals the rate prompt, and restart then skips
       // the interstitial.
-      return GameServices.AnalyticsReceiverProvider.GetGameIndex() >= 57 && !IsAppRated();
+      return GameServices.AnalyticsReceiverProvider.GetGameIndex() >= Constants.Store.APP_RATE_GAME_INDEX && !IsAppRated();
     }
 
     void OnApplicationPause(bool pauseStatus) {

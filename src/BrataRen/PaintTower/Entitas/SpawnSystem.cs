@@ -41,7 +41,7 @@ namespace BrataRen.PaintTower.Entitas {
                     GameServices.TowerDataManager.AddPieceToData(entity.piece);
                     if(GameMode.SINGLE.Equals(Main.Instance.GetGameMode())) { 
                         // The five-point placement score only applies in single-player mode.
-                        GameServices.ScoreManager.AddScoreToDB(5, false);
+                        GameServices.ScoreManager.AddScoreToDB(Constants.Score.PIECE_SCORE, false);
                     }
                     GameServices.ScoreManager.SetPieceCountToDB(pool.pieceCount.count);
                     GameServices.ScoreManager.SetPieceCountAction();
