@@ -34,14 +34,14 @@ namespace BrataRen.PaintTower.Entitas {
                     // Animation is flagged running until the piece is placed.
                     GameServices.AnimationManager.SetAnimationRunningState(true);
                     // Random.Range with ints excludes the upper bound, so the count is 1 to 10.
-                    int powerupCounter = Random.Range(1, 11);
-                    pool.ReplacePieceCount(powerupCounter);
+                    int nextPieceCount = Random.Range(1, Constants.Gameplay.PIECE_COUNT_LIMIT);
+                    pool.ReplacePieceCount(nextPieceCount);
                     pool.ReplaceBoardPieceColor(new HSBColor(PieceColorUtil.GetPieceColor(GameServices.TowerDataManager.GetPieceColorIndex())));
                     GameServices.TowerDataManager.UpdatePieceColorData();
                     GameServices.TowerDataManager.AddPieceToData(entity.piece);
                     if(GameMode.SINGLE.Equals(Main.Instance.GetGameMode())) { 
                         // The five-point placement score only applies in single-player mode.
-                        GameServices.ScoreManager.AddScoreToDB(5, false);
+                        GameServices.ScoreManager.AddScoreToDB(Constants.Score.PIECE_SCORE, false);
                     }
                     GameServices.ScoreManager.SetPieceCountToDB(pool.pieceCount.count);
                     GameServices.ScoreManager.SetPieceCountAction();
