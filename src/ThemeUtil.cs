@@ -36,7 +36,6 @@ public static class ThemeUtil
     public static ThemeData GetLoadedThemeData()
     {
         // Load된 Theme Data
-        var themeData = GetThemeData(GameServices.ThemeManager.GetThemeId());
-        return themeData;
+        return GetThemeData(GameServices.ThemeManager.GetThemeId());
     }
 }
