@@ -107,7 +107,7 @@ namespace BrataRen.Framework.Services.CrossPromo {
 					download.onClick.RemoveAllListeners();
 				}
 
-				string url = "https://app.adjust.com/" + cpData.campaignId + "?campaign=" + System.Uri.EscapeDataString(cpData.campaignName ?? "") + "&adgroup=" + CommonUtils.EnumToString(cpData.type) + "&creative=" + System.Uri.EscapeDataString(cpData.creativeId);
+				string url = "https://app.adjust.com/" + cpData.campaignId + "?campaign=" + System.Uri.EscapeDataString(cpData.campaignName ?? "") + "&adgroup=" + CommonUtils.EnumToString(cpData.type) + "&creative=" + System.Uri.EscapeDataString(cpData.creativeId ?? "");
 				SceneAttachment.AttachCoroutine(OpenURL(url));
 				if(analyticsSendEventCallback != null) {
 					analyticsSendEventCallback(cpData, "click");
